@@ -1,0 +1,7 @@
+namespace YAHomeWindows.Model
+{
+    public class DevicePhotoData
+    {
+        public string DevicePhotoId { get; set; }
+    }
+}
