@@ -168,14 +168,14 @@ namespace YAHomeWindows.Accessor
                     foreach (var category in this.InitialInfo.CoverDesignCategoryList)
                     {
                         // Icons of type None are skipped so that no load is attempted for them.
-                        if (category.IconInfo.Type != EnumInfo.IconType.None)
+                        if (category.IconInfo.Type != IconType.None)
                         {
                             category.IconInfo.LoadImage();
                         }
 
                         foreach (var design in category.DesignIdList)
                         {
-                            if (design.IconInfo.Type != EnumInfo.IconType.None)
+                            if (design.IconInfo.Type != IconType.None)
                             {
                                 design.IconInfo.LoadImage();
                             }

@@ -126,6 +126,28 @@ namespace YAHomeWindows.Common
     }
 
     /// <summary>
+    /// ダイアログのボタン種別の列挙型
+    /// </summary>
+    public enum ButtonType
+    {
+        OK = 0,
+        Close,
+        AppClose,
+        OKCancel,
+        LoginCancel,
+        LoginContinue,
+        YesNo,
+        YesLater,
+        CoverSelect,
+        SemiAutoSelect,
+        ManualSelect,
+        RetryCancel,
+        Retry,
+        CustomText,
+        OverWriteNoOverWrite
+    }
+
+    /// <summary>
     /// NotComplete is 0, so a freshly created result reads as not complete until it is set to OK or
     /// Error.
     /// </summary>

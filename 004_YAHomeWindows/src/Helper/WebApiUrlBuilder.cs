@@ -223,9 +223,10 @@ namespace YAHomeWindows.Helper
 
     public static string GetBaseUrl()
     {
-      // Only this line selects the environment. The other BASE_URL constants take effect only if
-      // they are returned here.
-      return BASE_URL_PRODUCTIN;
+      // The settings file's BaseUrl selects the environment; without it the production address
+      // is used.
+      var baseUrl = Accessor.ApplicationSettingsAccessor.Instance.Settings?.SystemInfo.BaseUrl;
+      return string.IsNullOrEmpty(baseUrl) ? BASE_URL_PRODUCTIN : baseUrl;
     }
   }
 }

@@ -38,6 +38,11 @@ namespace YAHomeWindows.Model
         }
 
         /// <summary>
+        /// WebAPI接続先（空の場合は本番環境）
+        /// </summary>
+        public string BaseUrl { get; set; } = string.Empty;
+
+        /// <summary>
         /// 表示言語ID
         /// </summary>
         public string LanguageId { get; set; } = "ja";
