@@ -2,7 +2,6 @@ using System.ComponentModel;
 
 using System.Windows;
 using System.Windows.Interop;
-using Microsoft.Win32;
 
 using YAHomeWindows.View.Dialog;
 using YAHomeWindows.Common;

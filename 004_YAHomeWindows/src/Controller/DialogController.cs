@@ -218,7 +218,7 @@ namespace YAHomeWindows.Controller
             // other page gets a plain yes/no confirmation.
             if (isEdit)
             {
-                AppLog.Instance.Trace($"■■■編集画面からアプリ終了が要求されました", LOG_TAG);
+                AppLog.Instance.Trace($"■■■編集画面からアプリ終了が要求されました", name: LOG_TAG);
                 // Cefの[TOPに戻る]ボタンが機能するかどうか
                 bool btnEnabled = CefSharpController.Instance.CallJS_TopBtnEnable();
 
@@ -236,11 +236,11 @@ namespace YAHomeWindows.Controller
                     dialog.btnNeutral.IsEnabled = btnEnabled;
                     if (btnEnabled)
                     {
-                            YALog.AppLog.Instance.Trace($"○TOPに戻る：有効", LOG_TAG);
+                            YALog.AppLog.Instance.Trace($"○TOPに戻る：有効", name: LOG_TAG);
                     }
                     else
                     {
-                        YALog.AppLog.Instance.Trace($"●TOPに戻る：無効", LOG_TAG);
+                        YALog.AppLog.Instance.Trace($"●TOPに戻る：無効", name: LOG_TAG);
                     }
 
                     dialog.ShowModalDialog();
@@ -248,13 +248,13 @@ namespace YAHomeWindows.Controller
                     {
                         result = dialog.DialogResult ? AppCloseType.Close : AppCloseType.No;
                     }
-                    YALog.AppLog.Instance.Trace($"■■■ ShowAppCloseDialog Result:{result} IsNeutralAction:{dialog.IsNeutralAction}", LOG_TAG);
+                    YALog.AppLog.Instance.Trace($"■■■ ShowAppCloseDialog Result:{result} IsNeutralAction:{dialog.IsNeutralAction}", name: LOG_TAG);
                 }));
                 return result;
             }
             else
             {
-                AppLog.Instance.Trace($"□□□編集画面以外からアプリ終了が要求されました", LOG_TAG);
+                AppLog.Instance.Trace($"□□□編集画面以外からアプリ終了が要求されました", name: LOG_TAG);
                 return ShowConfirmDialog(Resources.ID000_12, ButtonType.YesNo) ? AppCloseType.Close : AppCloseType.No;
             }
         }

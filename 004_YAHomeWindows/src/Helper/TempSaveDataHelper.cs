@@ -67,9 +67,9 @@ namespace YAHomeWindows.Helper
                     {
                         switch (response.Status)
                         {
-                            // NoData and any other status fall through to another attempt, just
+                            // NoSaveData and any other status fall through to another attempt, just
                             // like a null response.
-                            case SaveResponseStatus.NoData:
+                            case SaveResponseStatus.NoSaveData:
                                 break;
                             case SaveResponseStatus.Deleted:
                                 return SaveResponseStatus.Deleted;

@@ -33,7 +33,7 @@ namespace YAHomeWindows.Model
             mCoverList = data.CoverList;
 
             // カバーリストが 0 でない場合は、A写のカバー選択へ遷移する
-            Type = (mCoverList != null && 0 < mCoverList.Count) ? BannerType.CoverList : BannerType.RedirectUrl;
+            Type = (mCoverList != null && 0 < mCoverList.Count) ? BannerType.NewCoverDesign : BannerType.Normal;
 
             // Image is built from the same URL that is kept in ImageUrl.
             Image = BitmapImageUtil.Create(data.ImageUrl, 0);

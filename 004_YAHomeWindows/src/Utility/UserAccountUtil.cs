@@ -42,7 +42,7 @@ namespace YAHomeWindows.Utility
 
             object value = null;
             // A missing key or value counts as UAC off.
-            if (RegistryUtil.ReadData(RegHKEY.HKEY_LOCAL_MACHINE, UAC_SETTING_PATH, "EnableLUA", ref value))
+            if (RegistryUtil.ReadData(RegHKEY.LOCAL_MACHINE, UAC_SETTING_PATH, "EnableLUA", ref value))
             {
                 // The cast assumes EnableLUA is stored as a DWORD; any other type throws, and
                 // GetUserAccount turns that into a null result.

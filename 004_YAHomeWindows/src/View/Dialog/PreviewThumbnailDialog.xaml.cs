@@ -292,7 +292,7 @@ namespace YAHomeWindows.View.Dialog
                     // 最大枚数を超えている可能性があればエラー
                     if (mMaxFrame < (mCurrentFrame + 1))
                     {
-                        var message = Resources.ID005_00;
+                        var message = Properties.Resources.ID005_00;
                         DialogController.Instance.ShowInfoDialog(message, ButtonType.Close);
 
                         selectCheckBox.IsChecked = false;

@@ -84,8 +84,8 @@ namespace YAHomeWindows.View.Dialog
         {
             // A null (indeterminate) state counts as off, the same as the value saved above.
             checkBtn.Content = checkBtn.IsChecked ?? false
-                                            ? Resources.ID308_08_2
-                                            : Resources.ID308_08_3;
+                                            ? Properties.Resources.ID308_08_2
+                                            : Properties.Resources.ID308_08_3;
 
             // 適用ボタンを有効化
             this.btnApply.IsEnabled = true;

@@ -775,14 +775,13 @@ namespace YAHomeWindows.View.Pages
         }
 
         /// <summary>
-        /// The dimming Wall is visible only while the drawer is fully shown. Every other state
-        /// hides it.
+        /// The dimming Wall is visible only while the drawer is open. Every other state hides it.
         /// </summary>
         private void DrawerMenu_StateChange(DrawerStateType stateType)
         {
             switch(stateType)
             {
-                case DrawerStateType.Show:
+                case DrawerStateType.Open:
                     Wall.Visibility = Visibility.Visible;
                     break;
                 default:

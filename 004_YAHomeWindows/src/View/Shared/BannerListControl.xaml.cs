@@ -84,7 +84,7 @@ namespace YAHomeWindows.View.Shared
                                 string url = item.BannerItem.RedirectUrl;
 
                                 // OEM版は置換処理ないのでスルー
-                                if ((ApplicationSettingsAccessor.Instance.Settings.SystemInfo.GetRetailerType() != RetailerType.YahooJapan))
+                                if ((ApplicationSettingsAccessor.Instance.Settings.SystemInfo.GetRetailerType() != RetailerType.DravoNor))
                                 {
                                     ProcessUtil.Navigate(url);
                                     break;

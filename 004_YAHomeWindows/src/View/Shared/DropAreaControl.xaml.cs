@@ -151,7 +151,7 @@ namespace YAHomeWindows.View.Shared
 
                 // The list is passed on without checking it; a cancelled dialog may give an empty
                 // list or null, and subscribers must handle both.
-                List<string> folderList = FolderDialogUtil.SelectFolder(saveSelectedFolderPath: true);
+                List<string> folderList = FolderDialogUtil.SelectFolder(multiSelect: true);
                 AppLog.Instance.Trace("フォルダ選択ダイアログ経由：フォルダパスリスト >>>");
 
                 OnFolderDropEvent(folderList);

@@ -343,7 +343,7 @@ namespace YAHomeWindows.View.Shared
             Dispatcher.Invoke(
                 () =>
                 {
-                    _ = PageController.Instance.DoLocalRestore(mBookData);
+                    PageController.Instance.DoLocalRestore(mBookData);
                 });
         }
 

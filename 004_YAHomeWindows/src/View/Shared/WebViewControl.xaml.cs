@@ -248,7 +248,7 @@ namespace YAHomeWindows.View.Shared
                                                                             album.Product.ServiceId,
                                                                             album.DesignCategoryId,
                                                                             album.DesignId,
-                                                                            tutorialFlag: "1",
+                                                                            startScreen: "1",
                                                                             autoLayoutCompleted: autoLayoutCompleted.ToString().ToLower());
 
                 YALog.AppLog.Instance.Trace(string.Format("url:{0} autoLayoutCompleted:{1}", url, autoLayoutCompleted));
@@ -290,7 +290,7 @@ namespace YAHomeWindows.View.Shared
                                                                             album.Product.ServiceId,
                                                                             album.DesignCategoryId,
                                                                             album.DesignId,
-                                                                            tutorialFlag: "2",
+                                                                            startScreen: "2",
                                                                             autoLayoutCompleted: true.ToString().ToLower());
 
                 YALog.AppLog.Instance.Trace("url:" + url);
