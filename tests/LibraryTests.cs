@@ -10,6 +10,7 @@ namespace YAHomeWindows.Tests
     /// <summary>
     /// YALog と ConfigAccessor をアプリと同じ呼び方で確かめる
     /// </summary>
+    [Collection("App")]
     public class LibraryTests
     {
         [Fact]
