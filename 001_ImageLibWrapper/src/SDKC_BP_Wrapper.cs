@@ -90,7 +90,8 @@ namespace ImageLibWrapper
 		AIP_FILE_FORMAT_TIFF = 3,                ///< TIFF 
 		AIP_FILE_FORMAT_EXIFTIFF = 4,            ///< Exif TIFF
 		AIP_FILE_FORMAT_FRAW = 5,                ///< FRAW 
-		AIP_FILE_FORMAT_PNG = 6                  ///< PNG 
+		AIP_FILE_FORMAT_PNG = 6,                 ///< PNG 
+		Jpeg = AIP_FILE_FORMAT_EXIFJPEG          ///< the program's name for it
 	};
 
 	/// <summary>
@@ -164,7 +165,8 @@ namespace ImageLibWrapper
 	public enum AIP_ResizeType
 	{
 		AIP_RESIZE_TYPE_MEET, 	    ///< resize to meet specified width or height while keeping the same aspect ratio.  
-		AIP_RESIZE_TYPE_FIT   	    ///< specified rect fits all outer edges of image. May render output image different aspect ratio from the original image. 
+		AIP_RESIZE_TYPE_FIT,   	    ///< specified rect fits all outer edges of image. May render output image different aspect ratio from the original image. 
+		Size = AIP_RESIZE_TYPE_FIT  ///< the program's name for it: exactly the size it computed
 	};
 
 	/// <summary>
@@ -324,7 +326,10 @@ namespace ImageLibWrapper
 		[MarshalAs(UnmanagedType.U1)]
 		public bool isValid;
 		public uint size;
-		public byte[] byteArray;
+		/// <summary>
+		/// A pointer to the bytes on the native side. Mono cannot marshal a byte[] struct field.
+		/// </summary>
+		public System.IntPtr byteArray;
 	};
 
 	/// <summary>

@@ -289,6 +289,17 @@ namespace YAHomeWindows.Common
     }
 
     /// <summary>
+    /// 写真のカスタムレンダー（Exif CustomRendered）
+    /// </summary>
+    public enum PhotoCustomRendered
+    {
+        /// <summary>値無し</summary>
+        UNSET = ExifCustomRendered.None,
+        /// <summary>加工なし</summary>
+        NONE = ExifCustomRendered.NoEffect,
+    }
+
+    /// <summary>
     /// 提携先
     /// </summary>
     public enum RetailerType

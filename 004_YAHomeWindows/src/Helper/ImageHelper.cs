@@ -163,7 +163,7 @@ namespace YAHomeWindows.Helper
         /// </summary>
         /// <param name="w"></param>
         /// <param name="h"></param>
-        public static Size GetThumbnailSize(uint w, uint h)
+        public static Size GetThumbnailSize(int w, int h)
         {
             var THUMBNAIL_SIZE_MAX_HEIGHT = 960;
             var THUMBNAIL_SIZE_MAX_WIDTH = 960;
@@ -204,7 +204,7 @@ namespace YAHomeWindows.Helper
         /// <param name="image">読み込み先の画像</param>
         /// <param name="imagePath">対象のファイルパス</param>
         /// <returns>【成功】true 【失敗】false</returns>
-        public static bool LoadImage(Image image, string imagePath)
+        public static bool LoadImage(ref Image image, string imagePath)
         {
             var result = false;
             try

@@ -468,7 +468,7 @@ namespace YAHomeWindows.Helper
 
             AIP_Image tmpImage = new AIP_Image
             {
-                Type = AIP_ImageType.Buf,   // バッファのままにする
+                Type = AIP_ImageType.AIP_IMAGE_TYPE_MEM,   // バッファのままにする
                 Height = resize.height,
                 Width = resize.width,
                 Buf = IntPtr.Zero,
@@ -538,8 +538,8 @@ namespace YAHomeWindows.Helper
 
                     // A 90 or 270 degree turn swaps the output dimensions; the byte count stays
                     // the same, so the buffer size still fits.
-                    if (additionalParam.rotation == AIP_RotationType.Radian90 ||
-                        additionalParam.rotation == AIP_RotationType.Radian270)
+                    if (additionalParam.rotation == AIP_RotationType.AIP_ROTATION_TYPE_090 ||
+                        additionalParam.rotation == AIP_RotationType.AIP_ROTATION_TYPE_270)
                     {
                         tmpImage.Width = srcImage.Height;
                         tmpImage.Height = srcImage.Width;
@@ -649,7 +649,7 @@ namespace YAHomeWindows.Helper
 
                 AIP_Image tmpImage = new AIP_Image
                 {
-                    Type = AIP_ImageType.File,
+                    Type = AIP_ImageType.AIP_IMAGE_TYPE_FILE,
                     File = dstImageFile,
                     FileFormat = AIP_FileFormat.Jpeg,
                     Width = resize.width,

@@ -50,7 +50,7 @@ namespace YAHomeWindows.Model
                 if (mCoverImage == null)
                 {
                     //表紙画像読み込み
-                    if (!ImageHelper.LoadImage(mCoverImage, FilePath))
+                    if (!ImageHelper.LoadImage(ref mCoverImage, FilePath))
                     {
                         mCoverImage = null;
                     }
@@ -72,7 +72,7 @@ namespace YAHomeWindows.Model
         {
             try
             {
-                return ImageHelper.LoadImage(mCoverImage, FilePath);
+                return ImageHelper.LoadImage(ref mCoverImage, FilePath);
             }
             catch (Exception e)
             {

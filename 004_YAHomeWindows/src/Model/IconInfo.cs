@@ -22,7 +22,7 @@ namespace YAHomeWindows.Model
         {
             try
             {
-                if (null == image && !ImageHelper.LoadImage(this.image, this.FilePath))
+                if (null == image && !ImageHelper.LoadImage(ref this.image, this.FilePath))
                 {
                     this.image = null;
                 }
@@ -41,7 +41,7 @@ namespace YAHomeWindows.Model
             try
             {
                 // Returns false after logging if the loader throws.
-                return ImageHelper.LoadImage(this.image, this.FilePath);
+                return ImageHelper.LoadImage(ref this.image, this.FilePath);
             }
             catch (Exception e)
             {

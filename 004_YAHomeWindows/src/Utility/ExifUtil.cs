@@ -13,16 +13,16 @@ namespace YAHomeWindows.Utility
             switch (orientation)
             {
                 case 3:
-                    return AIP_RotationType.NONE_ROTATION_180RIGHT;
+                    return AIP_RotationType.AIP_ROTATION_TYPE_180;
                 case 6:
                 case 7:
-                    return AIP_RotationType.NONE_ROTATION_90RIGHT;
+                    return AIP_RotationType.AIP_ROTATION_TYPE_090;
                 case 5:
                 case 8:
-                    return AIP_RotationType.NONE_ROTATION_90LEFT;
+                    return AIP_RotationType.AIP_ROTATION_TYPE_270;
             }
             // Values 1, 2, 4, 0 and anything unknown fall back to no rotation.
-            return AIP_RotationType.NONE_ROTATION;
+            return AIP_RotationType.AIP_ROTATION_TYPE_000;
         }
     }
 }

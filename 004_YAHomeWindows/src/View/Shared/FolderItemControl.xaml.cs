@@ -72,7 +72,7 @@ namespace YAHomeWindows.View.Shared
                 {
                     // 写真情報を取得
                     AIP_ImageInfo imgInfo = new AIP_ImageInfo();
-                    if (SDKC_BPWrapper.AIPBP_GetImageInfo(imagePath, ref imgInfo) == RetCode.OK)
+                    if (SDKC_BPWrapper.AIPBP_GetImageInfo(imagePath, ref imgInfo) == (int)AIP_ErrorCode.AIP_NOERR)
                     {
                         // 期間指定がある場合
                         if (exiDateFilter)
