@@ -56,6 +56,11 @@ namespace YAHomeWindows.CefSharp
         public event EventHandler OnPostExcute;
 
         /// <summary>
+        /// 画面の向き
+        /// </summary>
+        public RotateScreenType RotateScreen { get; private set; } = RotateScreenType.Vertical;
+
+        /// <summary>
         /// ローディングが完了しているかどうか
         /// </summary>
         public bool IsLoaded { get; private set; }
@@ -1424,6 +1429,15 @@ namespace YAHomeWindows.CefSharp
 
                 Browser.ExecuteScriptAsync("addPhotoComplete_PC();");
             }
+        }
+
+        /// <summary>
+        /// 画面の向きを変更します。
+        /// </summary>
+        public void ChangeRotateScreen(RotateScreenType type)
+        {
+            YALog.AppLog.Instance.Trace($"ChangeRotateScreen:{type}");
+            RotateScreen = type;
         }
 
         /// <summary>
