@@ -3,11 +3,10 @@ using Newtonsoft.Json;
 namespace YAHomeWindows.Model.Response
 {
     /// <summary>
-    /// Cart delete result, mapped from the JSON key Result.
+    /// Cart delete result. Result keeps the inherited result code; the flag comes from DeleteResult.
     /// </summary>
     public class CartDeleteResponse : WebApiResponseBase
     {
-        [JsonProperty("Result")]
         public bool DeleteResult { get; set; }
     }
 }

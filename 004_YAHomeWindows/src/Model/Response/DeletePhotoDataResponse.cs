@@ -3,14 +3,13 @@ using Newtonsoft.Json;
 namespace YAHomeWindows.Model.Response
 {
     /// <summary>
-    /// Photo deletion result. Result maps to DeleteResult.
+    /// Photo deletion result. Result keeps the inherited result code; the flag comes from DeleteResult.
     /// </summary>
     public class DeletePhotoDataResponse : WebApiResponseBase
     {
         /// <summary>
         /// true:成功 false:失敗
         /// </summary>
-        [JsonProperty("Result")]
         public bool DeleteResult { get; set; }
 
         /// <summary>

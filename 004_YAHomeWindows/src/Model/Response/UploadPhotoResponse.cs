@@ -3,14 +3,13 @@ using Newtonsoft.Json;
 namespace YAHomeWindows.Model.Response
 {
     /// <summary>
-    /// Upload result mapped from Result.
+    /// Upload result. Result keeps the inherited result code; the flag comes from UploadResult.
     /// </summary>
     public class UploadPhotoResponse : WebApiResponseBase
     {
         /// <summary>
         /// true:成功 false:失敗
         /// </summary>
-        [JsonProperty("Result")]
         public bool UploadResult { get; set; }
     }
 }
