@@ -184,6 +184,40 @@ namespace YAHomeWindows.Tests
         }
 
         [Fact]
+        public void LoginCheck_AnswersLoginAndCookieValues_UnauthorizedWithoutDwSid()
+        {
+            var settings = UserSettingsAccessor.Instance.Settings;
+            try
+            {
+                // LoginHelper.DoLoginAsync が保存するログイン情報（Cookie は 名前:値）
+                settings.UserInfo.Login = new LoginInfo { MailAddress = "user@example.com", Password = "pw", Token = "t1", DwSid = "dwsid:sid1", DwSecureToken = "dwsecuretoken_1:tok1" };
+                var json = Json(Request(Api + "logincheck"));
+                Assert.Equal(new[] { "user@example.com", "pw", "t1", "dwsecuretoken_1", "tok1", "sid1" },
+                    new[] { "email", "password", "token", "tokenName", "tokenVal", "dwsid" }.Select(k => (string)json[k]));
+
+                settings.UserInfo.Login.DwSid = null;
+                Assert.Equal(401, Request(Api + "logincheck").StatusCode);
+            }
+            finally
+            {
+                settings.UserInfo.Login = null;
+            }
+        }
+
+        [Fact]
+        public void LocalSaveData_AnswersSavedEditorData_ForceIsItsOwnRoute()
+        {
+            // CefSharpController.OutputLocalSaveDataAsync が保存したデータをローカル復元ページへ返す
+            UserSettingsAccessor.Instance.Settings.LocalSaveData = "{\"AlbumId\":\"album-1\",\"Pages\":[1,2]}";
+            var json = Json(Request(Api + "localsavedata"));
+            Assert.Equal("album-1", (string)json["AlbumId"]);
+            Assert.Equal(2, json["Pages"].Count());
+
+            var force = new HttpsHandlerFactory().Create(null, null, HttpsHandlerFactory.SchemeName, new global::CefSharp.Request { Url = Api + "localsavedata/force" });
+            Assert.IsType<LocalSaveDataForceHandler>(force);
+        }
+
+        [Fact]
         public void Create_ReturnsNull_OutsideBackApi()
         {
             Assert.Null(Request("https://localhost/front2/screen/start?AlbumId=1"));

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
 using AlbumService;
@@ -10,8 +12,10 @@ using YAHomeWindows.Accessor;
 using YAHomeWindows.Common;
 using YAHomeWindows.Controller;
 using YAHomeWindows.Helper;
+using YAHomeWindows.Helper.Converter;
 using YAHomeWindows.Model;
 using YAHomeWindows.Model.Response;
+using YAHomeWindows.Utility;
 
 namespace YAHomeWindows.Tests
 {
@@ -129,19 +133,29 @@ namespace YAHomeWindows.Tests
         {
             var album = await CreateAlbumAsync();
             album.OriginalPhotoIdList = album.PhotoMetaDataList.Select(m => new PhotoIdItem { PhotoId = m.PhotoId }).ToList();
+
+            // /uploadoriginalphotonow（AlbumController.UploadAsync）と同じく SharePhotoHelper で上げる
+            var share = new SharePhotoHelper();
+            var shared = new TaskCompletionSource<bool>();
+            share.AllCompleted += saveId => shared.TrySetResult(saveId == "");
+            share.OnError += funcResult => shared.TrySetResult(false);
+            share.Start(album, "");
+            Assert.True(await Within(shared.Task));
+
+            // 注文時（UploadPhotoController.Start）は編集中アルバムの CheckUploadedOriginal が残りを決める：
+            // 送れない元画像はサービスが求め続け、3回で 10002、直せば全件完了
+            TempAlbumInfoAccessor.Instance.UpdateAlbum(album);
+            var original = album.PhotoMetaDataList[0].OriginalFilePath;
+            File.WriteAllBytes(original, new byte[0]);
             using (var uploader = new PhotoUploader())
             {
-                var completed = new TaskCompletionSource<bool>();
-                uploader.AllCompleted += () => completed.TrySetResult(true);
-                uploader.OnError += funcResult => completed.TrySetResult(false);
-                Assert.False(await uploader.PhotoUploadAsync(album, true));
-                Assert.True(await Within(completed.Task));
+                Assert.Equal(10002, await UploadOriginalsAsync(uploader, album));
+                File.WriteAllBytes(original, new byte[] { 0xFF, 0xD8, 2 });
+                Assert.Equal(0, await UploadOriginalsAsync(uploader, album));
             }
+
             using (var accessor = new WebApiAccessor())
             {
-                var original = accessor.CheckUploadedOriginal(album, null);
-                Assert.Empty(original.ApplicationDevicePhotoList.Single(a => a.ApplicationId == album.ApplicationId).DevicePhotoList);
-
                 var login = Login(accessor);
                 album.PrintImageIdList = new List<PrintImageIdItem> { new PrintImageIdItem { PrintImageId = "1" } };
                 Assert.True(await WebApiController.Instance.CompositionTaskAsync(album));
@@ -158,7 +172,9 @@ namespace YAHomeWindows.Tests
             {
                 var login = Login(accessor);
                 SetLocalSaveData((await accessor.GetAlbumIdAsync()).AlbumId);
-                var saved = await accessor.PostSaveDataAsync(mSettings, login, false);
+                // AlbumController.SaveLocalSaveData と同じくログイン中のユーザーで保存する
+                mSettings.UserInfo.Login = login;
+                var saved = await AlbumUserCheckHelper.CallPostSaveData();
                 Assert.True(saved.FuncResult == 0 && saved.SaveResult);
 
                 // BookshelfController と同じく一覧の項目にトークンを持たせる
@@ -208,29 +224,37 @@ namespace YAHomeWindows.Tests
         }
 
         [Fact]
-        public async Task TempSaveData_PostTopRemoveAndConvertOnLogin()
+        public async Task TempSaveData_SaveTopRemoveAndConvertOnLogin()
         {
+            // AlbumController.UpdateTempSaveDataAsync：ローカル保存を一時保存にし、保存IDとアルバムIDを残す
+            SetLocalSaveData("album");
+            Assert.Equal(SaveResponseStatus.None, await TempSaveDataHelper.SaveTempDataAsync());
+            Assert.False(mSettings.HasLocalSaveData);
+            Assert.Equal("album", mSettings.AlbumId);
+            var saveId = mSettings.SaveId;
+            var top = await TempSaveDataHelper.GetTempSaveDataAsync();
+            Assert.Equal(saveId, top.SaveId);
+            Assert.Equal("album", top.AlbumId);
+
+            // EditAlbumItemControl の削除
+            Assert.True(await TempSaveDataHelper.CallDeleteTempSaveApiAsync());
+            Assert.Null(mSettings.SaveId);
+            Assert.Null(await TempSaveDataHelper.GetTempSaveDataAsync());
+
+            // ログイン後は一時保存データを保存データに変換する(AlbumController.ConvertSaveDataAsync)
+            SetLocalSaveData("album");
+            await TempSaveDataHelper.SaveTempDataAsync();
+            saveId = mSettings.SaveId;
             using (var accessor = new WebApiAccessor())
             {
-                SetLocalSaveData("album");
-                var saved = await accessor.PostTempSaveDataAsync(mSettings);
-                Assert.True(saved.SaveResult && !string.IsNullOrEmpty(saved.SaveId));
-                var top = await accessor.GetTempSaveDataAsync();
-                Assert.Equal(0, top.Result);
-                Assert.Equal(saved.SaveId, top.TemporarilySaveDataItem.SaveId);
-
-                // TempSaveDataHelper.CallDeleteTempSaveApiAsync と同じく保存IDだけで削除する
-                Assert.Equal(0, (await accessor.PostTempSaveDataRemoveAsync(new BookDataBase { SaveId = saved.SaveId })).FuncResult);
-                Assert.Null((await accessor.GetTempSaveDataAsync()).TemporarilySaveDataItem);
-
-                // ログイン後は一時保存データを保存データに変換する(AlbumUserCheckHelper.CallSaveDataConvert)
-                saved = await accessor.PostTempSaveDataAsync(mSettings);
                 mSettings.UserInfo.Login = Login(accessor);
-                var converted = await accessor.PostSaveDataConvertFromTempDataAsync();
+                var converted = await AlbumUserCheckHelper.CallSaveDataConvert();
                 Assert.True(converted.FuncResult == 0 && converted.ConvertResult);
-                Assert.Equal(saved.SaveId, Assert.Single((await accessor.GetSaveDataListAsync(mSettings.UserInfo.Login)).SaveDataList).SaveId);
-                Assert.Null((await accessor.GetTempSaveDataAsync()).TemporarilySaveDataItem);
+                Assert.Equal(saveId, mSettings.SaveId);
+                Assert.Equal("album", mSettings.AlbumId);
+                Assert.Equal(saveId, Assert.Single((await accessor.GetSaveDataListAsync(mSettings.UserInfo.Login)).SaveDataList).SaveId);
             }
+            Assert.Null(await TempSaveDataHelper.GetTempSaveDataAsync());
         }
 
         [Fact]
@@ -251,17 +275,39 @@ namespace YAHomeWindows.Tests
         }
 
         [Fact]
-        public async Task SendDeviceInfo_ReturnsFileName()
+        public async Task SendDeviceInfo_ZipsSettingsAlbumAndLogFiles_ReturnsFileName()
         {
-            var folder = CreateFolder();
-            var paths = new List<string> { Path.Combine(folder, "UserSettings.xml"), Path.Combine(folder, "YA_20240101.txt") };
-            paths.ForEach(path => File.WriteAllText(path, path));
-            using (var accessor = new WebApiAccessor())
+            // App.Initialize と同じくロガーを作業フォルダへ向け、プログラムが書く各ファイルを作る
+            var logSettings = ApplicationSettingsAccessor.Instance.Settings.SystemInfo.LogSettings;
+            logSettings.LogPath = PathUtil.GetLogFolderPath(logSettings.LogPath);
+            YALog.AppLog.Instance.SetLogSettings(logSettings);
+            YALog.AppLog.Instance.Info("端末情報送信");
+            SetLocalSaveData("album");
+            UserSettingsAccessor.Instance.Save();
+            UserSettingsAccessor.Instance.SaveTempSaveData();
+            var albumId = "S" + Guid.NewGuid().ToString("N");
+            TempAlbumInfoAccessor.Instance.UpdateAlbum(new AlbumInfo(mSettings.ApplicationId, albumId));
+            TempAlbumInfoAccessor.Instance.SaveAlbum();
+            try
             {
-                // SendInfoHelper.PostSendDeviceInfoFile と同じ呼び方
-                var response = await accessor.SendDeviceInfoFileAsync(paths, "V5");
-                Assert.True(response.CheckResponse());
-                Assert.EndsWith(".zip", response.FileName);
+                // 確認ダイアログ（WPF）の後に SendInfoHelper.PostSendDeviceInfoFile が集めるファイル
+                var paths = (List<string>)typeof(SendInfoHelper).GetMethod("GetSendFilePathList", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                using (var zip = new ZipArchive(new MemoryStream(FileConverter.CreateZipBytes(paths))))
+                {
+                    var names = zip.Entries.Select(e => e.Name).ToList();
+                    Assert.Subset(new HashSet<string>(names), new HashSet<string> { "TempAlbumInfo.xml", "UserSettings.xml", "TempSaveData.xml", "AlbumInfo.xml", "YAHomeWindows_" + DateTime.Now.ToString("yyyyMMdd") + ".txt" });
+                }
+                using (var accessor = new WebApiAccessor())
+                {
+                    var response = await accessor.SendDeviceInfoFileAsync(paths, "V5");
+                    Assert.True(response.CheckResponse());
+                    Assert.EndsWith(".zip", response.FileName);
+                }
+            }
+            finally
+            {
+                UserSettingsAccessor.Instance.Delete();
+                Directory.Delete(PathUtil.GetAlbumFolderPath(albumId), true);
             }
         }
 
@@ -312,6 +358,23 @@ namespace YAHomeWindows.Tests
             });
             Assert.True(await WebApiController.Instance.PostProductInfoAsync(album));
             return album;
+        }
+
+        /// <summary>
+        /// UploadPhotoController.Start と同じく元画像を上げ、完了(0)かエラーの値を返す
+        /// </summary>
+        private static async Task<int> UploadOriginalsAsync(PhotoUploader uploader, AlbumInfo album)
+        {
+            var result = new TaskCompletionSource<int>();
+            UploaderBase.AllCompletedEventHandler completed = () => result.TrySetResult(0);
+            UploaderBase.ErrorHandler error = funcResult => result.TrySetResult(funcResult);
+            uploader.AllCompleted += completed;
+            uploader.OnError += error;
+            Assert.False(await uploader.PhotoUploadAsync(album, false));
+            var funcResult = await Within(result.Task);
+            uploader.AllCompleted -= completed;
+            uploader.OnError -= error;
+            return funcResult;
         }
 
         private void SetLocalSaveData(string albumId)
