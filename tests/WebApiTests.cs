@@ -93,6 +93,9 @@ namespace YAHomeWindows.Tests
         {
             var album = await CreateAlbumAsync();
             Assert.Equal(mSettings.ApplicationId, album.ApplicationId);
+            // AlbumCreater の AlbumInfo.xml を Web 復元(PhotoBookPage)が読む
+            var saved = AlbumDataAccessor.Instance.LoadAlbum(album.AlbumId);
+            Assert.Equal((album.AlbumId, "HC_A4_24", 3), (saved.AlbumId, saved.Product.ProductId, saved.PhotoMetaDataList.Count));
 
             using (var uploader = new ThumbnailUploader())
             {
@@ -122,6 +125,75 @@ namespace YAHomeWindows.Tests
                 var photoIdList = await Within(laidOut.Task);
                 Assert.Equal(album.PhotoMetaDataList.Select(m => m.PhotoId), photoIdList.Select(p => p.PhotoId));
             }
+        }
+
+        [Fact]
+        public async Task AutoLayout_ThumbnailMissing_PhotoLeftOutAndAnalysisGoesOn()
+        {
+            var album = await CreateAlbumAsync();
+            var missing = album.PhotoMetaDataList[1];
+            File.Delete(missing.ThumbnailFilePath);
+            using (var uploader = new ThumbnailUploader())
+            {
+                var completed = false;
+                uploader.AllCompleted += () => completed = true;
+                await uploader.ThumbnailUploadAsync(album.PhotoMetaDataList);
+                Assert.True(completed);
+            }
+            // 作成中アルバムと AlbumInfo.xml から外れ、サーバーのアルバムからも消えるので解析が終わる
+            Assert.DoesNotContain(missing, TempAlbumInfoAccessor.Instance.CurrentEditAlbum.PhotoMetaDataList);
+            Assert.Equal(2, AlbumDataAccessor.Instance.LoadAlbum(album.AlbumId).PhotoMetaDataList.Count);
+            using (var analysis = new SingleAnalysisStatusWatcher())
+            {
+                var analysed = new TaskCompletionSource<bool>();
+                analysis.SingleAnalysisComplete += () => analysed.TrySetResult(true);
+                analysis.StartPollingAsync(album.AlbumId);
+                await Within(analysed.Task);
+            }
+        }
+
+        [Fact]
+        public async Task AddPhoto_MetaThumbnailAnalysis_PhotoJoinsLayout()
+        {
+            // AddPhotoController.Start と同じく追加分だけをメタ情報送信・アップロード・解析する
+            var album = await CreateAlbumAsync();
+            var added = NewPhoto(album.ApplicationId, 4, Path.GetDirectoryName(album.PhotoMetaDataList[0].OriginalFilePath));
+            album.AddPhotoMetaDataList = new List<PhotoMetaData> { added };
+            album.PhotoMetaDataList.Add(added);
+            Assert.True(await WebApiController.Instance.PostAddPhotoMetaAsync(album));
+            using (var uploader = new ThumbnailUploader())
+            using (var analysis = new SingleAnalysisStatusWatcher())
+            {
+                var completed = false;
+                uploader.AllCompleted += () => completed = true;
+                await uploader.ThumbnailUploadAsync(album.AddPhotoMetaDataList);
+                Assert.True(completed);
+
+                var analysed = new TaskCompletionSource<bool>();
+                analysis.SingleAnalysisComplete += () => analysed.TrySetResult(true);
+                analysis.StartPollingAsync(album.AddPhotoMetaDataList.Select(m => m.DevicePhotoId).ToList());
+                await Within(analysed.Task);
+            }
+            Assert.Equal(0, await WebApiController.Instance.AutoLayoutAsync(album, null));
+            using (var accessor = new WebApiAccessor())
+            {
+                Assert.Contains(added.PhotoId, (await accessor.GetIOResultAsync(album)).PhotoIdList.Select(p => p.PhotoId));
+            }
+        }
+
+        [Fact]
+        public void NewAlbum_FrameLimitsFollowThemeAndService()
+        {
+            // 写真選択ダイアログ・期間選択の枚数上限と必要枚数は初期情報のテーマ・サービスから決まる
+            using (var accessor = new WebApiAccessor())
+            {
+                Assert.True(InitialInfoDataAccessor.Instance.SetData(accessor.GetInitialInfo().InitialInfo));
+            }
+            var temp = TempAlbumInfoAccessor.Instance;
+            temp.UpdateAlbum(new AlbumInfo { ThemeId = "1", Product = new ProductInfo { ServiceId = "HC_A5", PageNumber = 24, MinFrame = 20 } });
+            Assert.Equal((20, 4 * 22 / 2, 3 * 22 / 2), (temp.GetRequiredFrameNum(), temp.GetMaxFrameNum(), temp.GetBorderFrameNum()));
+            temp.CurrentEditAlbum.ThemeId = "unknown";
+            Assert.Equal((0, 0), (temp.GetMaxFrameNum(), temp.GetBorderFrameNum()));
         }
 
         [Fact]
@@ -270,6 +342,8 @@ namespace YAHomeWindows.Tests
         {
             var unknown = new AlbumInfo(mSettings.ApplicationId, "unknown") { Product = new ProductInfo(), PhotoMetaDataList = new List<PhotoMetaData>() };
             Assert.False(await WebApiController.Instance.PostProductInfoAsync(unknown));
+            unknown.AddPhotoMetaDataList = unknown.PhotoMetaDataList;
+            Assert.False(await WebApiController.Instance.PostAddPhotoMetaAsync(unknown));
             Assert.NotEqual(0, await WebApiController.Instance.AutoLayoutAsync(unknown, null));
 
             try
@@ -289,29 +363,41 @@ namespace YAHomeWindows.Tests
         }
 
         /// <summary>
-        /// AutoLayoutController と同じくアルバムIDを受け取り、写真3枚で製品登録する
+        /// 作成画面が作成中アルバムに商品と写真3枚を書いた後、AutoLayoutController.Start と同じく
+        /// アルバムIDを受け取り AlbumCreater で作成して製品登録する
         /// </summary>
         private async Task<AlbumInfo> CreateAlbumAsync()
         {
-            var album = await WebApiController.Instance.GetAlbumInfoAsync();
-            album.Product = new ProductInfo { ProductId = "HC_A4_24", ServiceId = "HC_A4", PageNumber = 24 };
             var folder = CreateFolder();
-            album.PhotoMetaDataList = Enumerable.Range(1, 3).Select(i => new PhotoMetaData
+            var appId = mSettings.ApplicationId;
+            TempAlbumInfoAccessor.Instance.UpdateAlbum(new AlbumInfo
+            {
+                Product = new ProductInfo { ProductId = "HC_A4_24", ServiceId = "HC_A4", PageNumber = 24 },
+                PhotoMetaDataList = Enumerable.Range(1, 3).Select(i => NewPhoto(appId, i, folder)).ToList(),
+            });
+            var info = await WebApiController.Instance.GetAlbumInfoAsync();
+            var album = AlbumCreater.CreateNewAlbum(info.ApplicationId, info.AlbumId);
+            Assert.True(await WebApiController.Instance.PostProductInfoAsync(album));
+            return album;
+        }
+
+        /// <summary>
+        /// 写真(サムネイルと原本のファイル付き)のメタ情報
+        /// </summary>
+        private static PhotoMetaData NewPhoto(string appId, int i, string folder)
+        {
+            var meta = new PhotoMetaData
             {
                 DevicePhotoId = "P" + i,
-                PhotoId = album.ApplicationId + "_P" + i,
+                PhotoId = appId + "_P" + i,
                 Width = 400,
                 Height = 300,
                 ThumbnailFilePath = Path.Combine(folder, i + "_thumb.jpg"),
                 OriginalFilePath = Path.Combine(folder, i + ".jpg"),
-            }).ToList();
-            album.PhotoMetaDataList.ForEach(m =>
-            {
-                File.WriteAllBytes(m.ThumbnailFilePath, new byte[] { 0xFF, 0xD8, 1 });
-                File.WriteAllBytes(m.OriginalFilePath, new byte[] { 0xFF, 0xD8, 2 });
-            });
-            Assert.True(await WebApiController.Instance.PostProductInfoAsync(album));
-            return album;
+            };
+            File.WriteAllBytes(meta.ThumbnailFilePath, new byte[] { 0xFF, 0xD8, 1 });
+            File.WriteAllBytes(meta.OriginalFilePath, new byte[] { 0xFF, 0xD8, 2 });
+            return meta;
         }
 
         private void SetLocalSaveData(string albumId)
