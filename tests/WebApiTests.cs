@@ -12,6 +12,7 @@ using YAHomeWindows.Controller;
 using YAHomeWindows.Helper;
 using YAHomeWindows.Model;
 using YAHomeWindows.Model.Response;
+using YAHomeWindows.Utility;
 
 namespace YAHomeWindows.Tests
 {
@@ -154,11 +155,13 @@ namespace YAHomeWindows.Tests
         [Fact]
         public async Task SaveData_PostListCheckCopyShareRemove()
         {
+            // ログイン時のローカル保存の Web 保存化(AlbumController.SaveLocalSaveData)と、本棚の保存データの
+            // 確認・コピー・スマホで編集・削除(AlbumController の各操作)を AlbumUserCheckHelper で行う
             using (var accessor = new WebApiAccessor())
             {
-                var login = Login(accessor);
+                var login = mSettings.UserInfo.Login = Login(accessor);
                 SetLocalSaveData((await accessor.GetAlbumIdAsync()).AlbumId);
-                var saved = await accessor.PostSaveDataAsync(mSettings, login, false);
+                var saved = await AlbumUserCheckHelper.CallPostSaveData();
                 Assert.True(saved.FuncResult == 0 && saved.SaveResult);
 
                 // BookshelfController と同じく一覧の項目にトークンを持たせる
@@ -167,22 +170,24 @@ namespace YAHomeWindows.Tests
                 Assert.Equal("夏の旅行", data.Title);
                 data.Token = login.Token;
 
-                var check = await accessor.GetSaveDataCheckAsync(data);
+                var check = await AlbumUserCheckHelper.CallSaveDataCheck(data);
                 Assert.True(check.CheckResponse() && check.CheckResult);
                 Assert.Equal(SaveResponseStatus.None, check.Status);
 
                 // AlbumController.CopyAsync と同じく新しいアルバムIDでコピーする
                 data.NewAlbumId = (await accessor.GetAlbumIdAsync()).AlbumId;
-                var copy = await accessor.GetSaveDataCopyAsync(data);
+                var copy = await AlbumUserCheckHelper.CallSaveDataCopy(data);
                 Assert.True(copy.CheckResponse() && copy.CopyResult);
-                Assert.True((await accessor.GetSaveDataShareAsync(login, copy.SaveId)).ShareResult);
+                Assert.True((await AlbumUserCheckHelper.CallSaveDataShare(copy.SaveId)).ShareResult);
 
-                var removed = await accessor.PostSaveDataListRemoveAsync(data);
+                var removed = await AlbumUserCheckHelper.CallSaveDataDelete(data);
                 Assert.True(removed.FuncResult == 0 && removed.RemoveResult);
                 var left = Assert.Single((await accessor.GetSaveDataListAsync(login)).SaveDataList);
                 Assert.Equal(copy.SaveId, left.SaveId);
                 Assert.True(left.Share);
+                // 消えた保存データ(NoSaveData)の確認は打ち切られる
                 Assert.Equal(SaveResponseStatus.NoSaveData, (await accessor.GetSaveDataCheckAsync(data)).Status);
+                Assert.Null(await AlbumUserCheckHelper.CallSaveDataCheck(data));
             }
         }
 
@@ -208,33 +213,46 @@ namespace YAHomeWindows.Tests
         }
 
         [Fact]
-        public async Task TempSaveData_PostTopRemoveAndConvertOnLogin()
+        public async Task TempSaveData_ResumeLaterShelfDeleteAndConvertOnLogin()
         {
+            // 未ログインで「後から再開」したローカル保存は一時保存になる(AlbumController.UpdateTempSaveDataAsync)
+            SetLocalSaveData("album");
+            Assert.Equal(SaveResponseStatus.None, await TempSaveDataHelper.SaveTempDataAsync());
+            Assert.False(mSettings.HasLocalSaveData || File.Exists(UserSettingsAccessor.Instance.GetTempSaveDataFilePath()));
+            Assert.Equal("album", mSettings.AlbumId);
+            var saveId = mSettings.SaveId;
+
+            // 本棚の一時保存データ(BookshelfController.UpdateTempDataAsync)は期限内
+            var temp = await TempSaveDataHelper.GetTempSaveDataAsync();
+            Assert.Equal(new[] { saveId, "album", "夏の旅行" }, new[] { temp.SaveId, temp.AlbumId, temp.Title });
+            Assert.False(mSettings.CheckLocalSaveExpireDate(DateTimeUtil.ConvertStrToDateTime(temp.ExpireDate).Value));
+
+            // 一時保存の削除(EditAlbumItemControl.TempDeleteButton_Click)
+            Assert.True(await TempSaveDataHelper.CallDeleteTempSaveApiAsync());
+            Assert.Null(await TempSaveDataHelper.GetTempSaveDataAsync());
+            Assert.Null(mSettings.SaveId);
+
+            // ログイン時(LoginDialog -> AlbumController.ConvertSaveDataAsync)、一時保存が無ければ NoSaveData、
+            // あれば会員の保存データに変わる
             using (var accessor = new WebApiAccessor())
             {
-                SetLocalSaveData("album");
-                var saved = await accessor.PostTempSaveDataAsync(mSettings);
-                Assert.True(saved.SaveResult && !string.IsNullOrEmpty(saved.SaveId));
-                var top = await accessor.GetTempSaveDataAsync();
-                Assert.Equal(0, top.Result);
-                Assert.Equal(saved.SaveId, top.TemporarilySaveDataItem.SaveId);
-
-                // TempSaveDataHelper.CallDeleteTempSaveApiAsync と同じく保存IDだけで削除する
-                Assert.Equal(0, (await accessor.PostTempSaveDataRemoveAsync(new BookDataBase { SaveId = saved.SaveId })).FuncResult);
-                Assert.Null((await accessor.GetTempSaveDataAsync()).TemporarilySaveDataItem);
-
-                // ログイン後は一時保存データを保存データに変換する(AlbumUserCheckHelper.CallSaveDataConvert)
-                saved = await accessor.PostTempSaveDataAsync(mSettings);
                 mSettings.UserInfo.Login = Login(accessor);
-                var converted = await accessor.PostSaveDataConvertFromTempDataAsync();
+                var none = await AlbumUserCheckHelper.CallSaveDataConvert();
+                Assert.False(none.ConvertResult);
+                Assert.Equal(SaveResponseStatus.NoSaveData, none.Status);
+
+                SetLocalSaveData("album");
+                await TempSaveDataHelper.SaveTempDataAsync();
+                var converted = await AlbumUserCheckHelper.CallSaveDataConvert();
                 Assert.True(converted.FuncResult == 0 && converted.ConvertResult);
-                Assert.Equal(saved.SaveId, Assert.Single((await accessor.GetSaveDataListAsync(mSettings.UserInfo.Login)).SaveDataList).SaveId);
-                Assert.Null((await accessor.GetTempSaveDataAsync()).TemporarilySaveDataItem);
+                Assert.Equal(converted.SaveId, mSettings.SaveId);
+                Assert.Equal(converted.SaveId, Assert.Single((await accessor.GetSaveDataListAsync(mSettings.UserInfo.Login)).SaveDataList).SaveId);
+                Assert.Null(await TempSaveDataHelper.GetTempSaveDataAsync());
             }
         }
 
         [Fact]
-        public void Login_AuthorizesMailAndPasswordOnly()
+        public void Login_AuthorizesMailAndPasswordOnly_LogoutClearsToken()
         {
             // LoginHelper.DoLoginAsync の判定(CheckResponse かつ Authorized)
             using (var accessor = new WebApiAccessor())
@@ -243,6 +261,13 @@ namespace YAHomeWindows.Tests
                 Assert.True(response.CheckResponse() && response.Authorized);
                 Assert.False(string.IsNullOrEmpty(response.Token));
                 Assert.Equal("user@example.com", response.UserName);
+
+                // ドロワーのログアウト(LoginHelper.DoLogout)はログイン情報を消して保存する
+                mSettings.UserInfo.Login = new LoginInfo { Token = response.Token };
+                UserSettingsAccessor.Instance.Save();
+                LoginHelper.DoLogout();
+                UserSettingsAccessor.Instance.Load();
+                Assert.False(mSettings.UserInfo.IsLogin || LoginHelper.IsLogin);
 
                 response = accessor.PostLogin("user@example.com", "");
                 Assert.True(response.CheckResponse());

@@ -253,6 +253,9 @@ namespace YAHomeWindows.Controller
             // sample from the previous run is kept.
             SampleData = CreateSampleItem(mSampleData);
 
+            // アルバム操作（コピー、一時保存の期限切れ）による更新を受け取る
+            AlbumController.Instance.Updated += Album_Updated;
+
             Initialized = true;
         }
 
