@@ -84,5 +84,27 @@ namespace YAHomeWindows.Tests
             Assert.False(mUser.Settings.HasLocalSaveData);
             Assert.False(mUser.Load());
         }
+
+        [Fact]
+        public void Leaving_WithoutAutoLogin_LogsOut_KeepsRenderingChoice()
+        {
+            mUser.Load();
+            mUser.Settings.UserInfo.UseAutoLogin = false;
+            mUser.Settings.UserInfo.Login = new Model.LoginInfo { Token = "token" };
+            // 描画設定ダイアログの適用ボタン
+            mUser.Settings.AppSetting.IsSoftWareRendering = true;
+            mUser.Save();
+
+            // MainWindow.FinalizeWindow（自動ログインせず、ローカル保存データも無い場合）
+            Helper.LoginHelper.DoLogout();
+            mUser.SaveTempSaveData();
+            Assert.False(Helper.LoginHelper.IsLogin);
+
+            // 次の起動
+            Assert.False(mUser.Load());
+            Assert.False(mUser.Settings.UserInfo.IsLogin);
+            Assert.False(mUser.Settings.UserInfo.UseAutoLogin.Value);
+            Assert.True(mUser.Settings.AppSetting.IsSoftWareRendering);
+        }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
 using AlbumService;
@@ -12,6 +13,7 @@ using YAHomeWindows.Controller;
 using YAHomeWindows.Helper;
 using YAHomeWindows.Model;
 using YAHomeWindows.Model.Response;
+using YAHomeWindows.Utility;
 
 namespace YAHomeWindows.Tests
 {
@@ -50,42 +52,60 @@ namespace YAHomeWindows.Tests
         [Fact]
         public async Task Splash_VersionInitialInfoCoversAndWebImages()
         {
-            // SplashController の各段と同じ呼び方
-            using (var accessor = new WebApiAccessor())
+            // SplashController.Startup の各段（画面とリモートコンフィグに触れない段）をアプリと同じ順に
+            var splash = new SplashController();
+            string updating = null;
+            splash.AppUpdating += (current, latest) => updating = current + ">" + latest;
+            Step<object>(splash, "VersionUpApplication");
+            Assert.Null(updating);
+            var appVer = RetailerInfoDataAccessor.Instance.AppVer;
+            RetailerInfoDataAccessor.Instance.AppVer = "0.9.0";
+            try { Step<object>(splash, "VersionUpApplication"); } finally { RetailerInfoDataAccessor.Instance.AppVer = appVer; }
+            Assert.Equal("0.9.0>1.0.0", updating);
+
+            // 端末固有ID：保存済みならそのまま、無ければ受け取って保存する
+            var applicationId = mSettings.ApplicationId;
+            Assert.True(Step<bool>(splash, "CheckApplicationId"));
+            Assert.Equal(applicationId, mSettings.ApplicationId);
+            mSettings.ApplicationId = null;
+            Assert.True(Step<bool>(splash, "CheckApplicationId"));
+            UserSettingsAccessor.Instance.Load();
+            Assert.False(string.IsNullOrEmpty(mSettings.ApplicationId));
+            Assert.NotEqual(applicationId, mSettings.ApplicationId);
+
+            // 初期情報と表紙サムネイル：保存先が初期情報に書き戻され、画像の読み込みが始まる
+            Assert.True(Step<bool>(splash, "GetInitialInformation"));
+            var coverRoot = PathUtil.GetCoverFolderPathRoot(ApplicationSettingsAccessor.Instance.Settings.SystemInfo.RetailerId);
+            if (Directory.Exists(coverRoot)) Directory.Delete(coverRoot, true);
+            DesignDataAccessor.Instance.Load();
+            Assert.True(await Step<Task<bool>>(splash, "GetCoverImagesAsync"));
+            var designs = InitialInfoDataAccessor.Instance.InitialInfo.CoverDesignCategoryList.SelectMany(c => c.DesignIdList).ToList();
+            Assert.All(designs, d => Assert.NotNull(d.GetImage()));
+            Assert.True(Step<bool>(splash, "StartLoadImage"));
+
+            // 次の起動：チェックサムが同じでファイルがあれば取り直さず、変わったものだけ取り直す
+            designs.ForEach(d => File.WriteAllBytes(d.FilePath, new byte[] { 1 }));
+            designs[1].CheckSum += "x";
+            Assert.True(await Step<Task<bool>>(splash, "GetCoverImagesAsync"));
+            Assert.Equal(1, new FileInfo(designs[0].FilePath).Length);
+            Assert.NotEqual(1, new FileInfo(designs[1].FilePath).Length);
+
+            // バナー画像（GetWebImagesAsync はリモートコンフィグの窓に触れるので、その呼び方で）：
+            // 結果はキーと同じ順に返り、画像でない応答や無いURLは失敗になる
+            var folder = CreateFolder();
+            var baseUrl = WebApiUrlBuilder.GetBaseUrl() + "/back2/api/";
+            var images = new Dictionary<string, string>
             {
-                Assert.True(accessor.GetVersionInfo().CheckResponse());
-                var initialInfo = accessor.GetInitialInfo();
-                Assert.True(initialInfo.CheckResponse());
-                Assert.True(InitialInfoDataAccessor.Instance.SetData(initialInfo.InitialInfo));
-
-                var folder = CreateFolder();
-                var covers = initialInfo.InitialInfo.CoverDesignCategoryList.SelectMany(c => c.DesignIdList.Select(d => new HalfCoverThumbnailItem
-                {
-                    CoverCategoryId = c.DesignCategoryId,
-                    DesignId = d.DesignId,
-                    StoragePath = Path.Combine(folder, d.DesignId + ".png"),
-                })).ToList();
-                covers.Add(new HalfCoverThumbnailItem { IsRewrite = false, StoragePath = Path.Combine(folder, "kept.png") });
-                var results = await accessor.GetHalfCoverThumbnailParallelAsync(covers, 2);
-                Assert.All(results, r => Assert.Equal(0, r.Result));
-                Assert.All(covers.Take(covers.Count - 1), c => Assert.True(File.Exists(c.StoragePath)));
-                Assert.False(File.Exists(covers.Last().StoragePath));
-
-                // バナー画像：結果はキーと同じ順に返り、画像でない応答や無いURLは失敗になる
-                var baseUrl = WebApiUrlBuilder.GetBaseUrl() + "/back2/api/";
-                var images = new Dictionary<string, string>
-                {
-                    [baseUrl + "HalfCoverThumbnail?retailerId=0&designCategoryId=C01&designId=D001"] = Path.Combine(folder, "banner.png"),
-                    [baseUrl + "VersionInformation?RetailerId=0"] = Path.Combine(folder, "version.png"),
-                    [baseUrl + "Missing"] = Path.Combine(folder, "missing.png"),
-                };
-                using (var webAccessor = new WebDataAccessor())
-                {
-                    var imageResults = await webAccessor.GetAllWebImageToStrageParallelAsync(images, 2, true);
-                    Assert.Equal(new[] { WebDataAccessResult.Success, WebDataAccessResult.ReceiveUnsopportImageFormat, WebDataAccessResult.Fail }, imageResults);
-                }
-                Assert.True(File.Exists(Path.Combine(folder, "banner.png")));
+                [baseUrl + "HalfCoverThumbnail?retailerId=0&designCategoryId=C01&designId=D001"] = Path.Combine(folder, "banner.png"),
+                [baseUrl + "VersionInformation?RetailerId=0"] = Path.Combine(folder, "version.png"),
+                [baseUrl + "Missing"] = Path.Combine(folder, "missing.png"),
+            };
+            using (var webAccessor = new WebDataAccessor())
+            {
+                var imageResults = await webAccessor.GetAllWebImageToStrageParallelAsync(images, 2, true);
+                Assert.Equal(new[] { WebDataAccessResult.Success, WebDataAccessResult.ReceiveUnsopportImageFormat, WebDataAccessResult.Fail }, imageResults);
             }
+            Assert.True(File.Exists(Path.Combine(folder, "banner.png")));
         }
 
         [Fact]
@@ -234,7 +254,7 @@ namespace YAHomeWindows.Tests
         }
 
         [Fact]
-        public void Login_AuthorizesMailAndPasswordOnly()
+        public void Login_AuthorizesMailAndPasswordOrStoreCookies()
         {
             // LoginHelper.DoLoginAsync の判定(CheckResponse かつ Authorized)
             using (var accessor = new WebApiAccessor())
@@ -247,6 +267,10 @@ namespace YAHomeWindows.Tests
                 response = accessor.PostLogin("user@example.com", "");
                 Assert.True(response.CheckResponse());
                 Assert.False(response.Authorized);
+
+                // 提携先(RetailerId != 0)は隠しログイン窓のクッキーで OCAPI 認証する
+                Assert.True(accessor.PostLoginOCAPI("dwsid", "dwsecuretoken").Authorized);
+                Assert.False(accessor.PostLoginOCAPI(null, null).Authorized);
             }
         }
 
@@ -330,6 +354,11 @@ namespace YAHomeWindows.Tests
         {
             var response = accessor.PostLogin(Guid.NewGuid().ToString("N") + "@example.com", "password");
             return new LoginInfo { UserName = response.UserName, LoginTime = response.LoginTime, Token = response.Token };
+        }
+
+        private static T Step<T>(SplashController splash, string name)
+        {
+            return (T)typeof(SplashController).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(splash, null);
         }
 
         private static string CreateFolder()

@@ -658,10 +658,11 @@ namespace YAHomeWindows.Controller
                 {
                     //初期情報取得失敗
                     string message = Resources.ID000_06;
-                    DialogController.Instance.ShowErrorDialog(message, null);
+                    // DialogController has no window until MainWindow exists, so the splash shows
+                    // the message itself, as GetRemoteConfigData_Fail does. The caller does not stop
+                    // on this.
+                    MessageHelper.ShowModal(message);
 
-                    // The error dialog is shown and false is returned. The caller does not stop on
-                    // this.
                     return result;
                 }
 
