@@ -93,7 +93,9 @@ namespace YAHomeWindows.View.Windows {
                 // When the user accepts, the new version is recorded in user settings before the
                 // installer starts, so the stored version reflects the update even if the
                 // installer does not finish.
-                if (MessageHelper.ShowConfirm(title, header, message, sub, this)) {
+                // ShowConfirm takes (message, title, negative label, positive label), as the
+                // rendering prompt in SplashController passes them.
+                if (MessageHelper.ShowConfirm($"{header}\n{message}\n{sub}", title, Properties.Resources.ID301_08, Properties.Resources.ID301_07, this)) {
                     // ユーザー設定に保存
                     UserSettingsAccessor.Instance.Settings.UpdateInfo.SoftwareVersion = newVersion;
                     UserSettingsAccessor.Instance.Settings.UpdateInfo.LastUpdate = DateTimeUtil.LogDateTimeString();
