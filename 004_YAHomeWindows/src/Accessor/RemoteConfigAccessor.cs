@@ -527,8 +527,9 @@ namespace YAHomeWindows.Accessor
             mRetryWatcher.CountUp();
 
             if (mRetryWatcher.IsRequired()) {
-                // リトライ
-                mRetryWatcher.WaitIntervalAsync();
+                // リトライ (this runs on a pool thread; the wait also lets the queued close of
+                // the old window run before the new one is made)
+                mRetryWatcher.WaitIntervalAsync().Wait();
 
                 // Initialization builds a window, so it runs on the UI thread. Invoke blocks this
                 // handler until the new access has been started.

@@ -41,9 +41,9 @@ namespace YAHomeWindows.Helper
         }
 
         /// <summary>
-        /// async void, so callers cannot await it and go on without waiting for the delay.
+        /// Completes after the retry interval.
         /// </summary>
-        public async void WaitIntervalAsync()
+        public async Task WaitIntervalAsync()
         {
             await Task.Delay(this.Interval);
         }
