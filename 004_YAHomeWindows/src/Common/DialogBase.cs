@@ -206,6 +206,7 @@ namespace YAHomeWindows.Common
         private void InitializeDialog()
         {
             this.Loaded += DialogBase_Loaded;
+            this.Visibility = Visibility.Collapsed;
 
             this.CommandBindings.Add(new CommandBinding(NegativeAction, (s, e) =>
             {
