@@ -26,10 +26,10 @@ namespace YAHomeWindows.Tests
 
         public ImageTests()
         {
-            // 起動処理と同じ準備（設定、ユーザー設定、サムネイルフォルダ）と、写真取り込み前のログ用リスト
+            // 起動処理と同じ準備（設定、サムネイルフォルダ、ユーザー設定）と、写真取り込み前のログ用リスト
             ApplicationSettingsAccessor.Instance.Load();
-            UserSettingsAccessor.Instance.Load();
             DirectoryUtil.CreateThumbnailsFolder();
+            UserSettingsAccessor.Instance.Load();
             LogDataCreater.SetPhotoInfoList();
             Directory.CreateDirectory(mFolder);
         }

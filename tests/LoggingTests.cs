@@ -19,6 +19,7 @@ namespace YAHomeWindows.Tests
         public void AppInsights_ShippedConfigWithoutKey_EventPropertiesAddedThenRemoved()
         {
             StartupTests.LoadSettingsAndRetailer();
+            Utility.DirectoryUtil.CreateThumbnailsFolder();
             UserSettingsAccessor.Instance.Load();
             try
             {

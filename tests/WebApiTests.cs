@@ -41,6 +41,7 @@ namespace YAHomeWindows.Tests
         {
             ApplicationSettingsAccessor.Instance.Load();
             RetailerInfoDataAccessor.Instance.Initialize(ApplicationSettingsAccessor.Instance.Settings.SystemInfo.GetRetailerType());
+            DirectoryUtil.CreateThumbnailsFolder();
             UserSettingsAccessor.Instance.Load();
             mSettings.UserInfo.Login = null;
             // 起動時(SplashController.CheckApplicationId)と同じく端末固有IDを受け取る
@@ -83,7 +84,6 @@ namespace YAHomeWindows.Tests
             Assert.True(await Step<Task<bool>>(splash, "GetCoverImagesAsync"));
             var designs = InitialInfoDataAccessor.Instance.InitialInfo.CoverDesignCategoryList.SelectMany(c => c.DesignIdList).ToList();
             Assert.All(designs, d => Assert.NotNull(d.GetImage()));
-            Assert.True(Step<bool>(splash, "StartLoadImage"));
 
             // 次の起動：チェックサムが同じでファイルがあれば取り直さず、変わったものだけ取り直す
             designs.ForEach(d => File.WriteAllBytes(d.FilePath, new byte[] { 1 }));
@@ -91,6 +91,8 @@ namespace YAHomeWindows.Tests
             Assert.True(await Step<Task<bool>>(splash, "GetCoverImagesAsync"));
             Assert.Equal(1, new FileInfo(designs[0].FilePath).Length);
             Assert.NotEqual(1, new FileInfo(designs[1].FilePath).Length);
+            // 画像の読み込みはバックグラウンドで進むので、ファイルを書き換え終えてから始める
+            Assert.True(Step<bool>(splash, "StartLoadImage"));
 
             // バナー画像（GetWebImagesAsync はリモートコンフィグの窓に触れるので、その呼び方で）：
             // 結果はキーと同じ順に返り、画像でない応答や無いURLは失敗になる
