@@ -205,14 +205,8 @@ namespace YAHomeWindows.Tests
         }
 
         [Fact]
-        public void LocalSaveData_AnswersSavedEditorData_ForceIsItsOwnRoute()
+        public void LocalSaveDataForce_IsItsOwnRoute()
         {
-            // CefSharpController.OutputLocalSaveDataAsync が保存したデータをローカル復元ページへ返す
-            UserSettingsAccessor.Instance.Settings.LocalSaveData = "{\"AlbumId\":\"album-1\",\"Pages\":[1,2]}";
-            var json = Json(Request(Api + "localsavedata"));
-            Assert.Equal("album-1", (string)json["AlbumId"]);
-            Assert.Equal(2, json["Pages"].Count());
-
             var force = new HttpsHandlerFactory().Create(null, null, HttpsHandlerFactory.SchemeName, new global::CefSharp.Request { Url = Api + "localsavedata/force" });
             Assert.IsType<LocalSaveDataForceHandler>(force);
         }

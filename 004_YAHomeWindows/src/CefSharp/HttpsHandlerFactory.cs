@@ -81,10 +81,6 @@ namespace YAHomeWindows.CefSharp
 				case JS_Actions.LOCAL_SAVE_DATA_FORCE:
 					return new LocalSaveDataForceHandler();
 
-				// ローカル保存データ取得
-				case JS_Actions.LOCAL_SAVE_DATA:
-					return new LocalSaveDataHandler();
-
 				// 指定画面へ遷移後、翌年アルバムデータ全削除
 				case JS_Actions.TOP_SCREEN:
 					return new TopScreenHandler(queryString);

@@ -61,11 +61,6 @@ namespace YAHomeWindows.CefSharp
 		public const string LOCAL_SAVE_DATA_FORCE = "/back2/api/localsavedata/force";
 
 		/// <summary>
-		/// ローカル保存データ取得
-		/// </summary>
-		public const string LOCAL_SAVE_DATA = "/back2/api/localsavedata";
-
-		/// <summary>
 		/// 指定画面へ遷移後、翌年アルバムデータ全削除
 		/// </summary>
 		public const string TOP_SCREEN = "/back2/api/topscreen";

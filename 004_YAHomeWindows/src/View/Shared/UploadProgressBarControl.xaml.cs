@@ -19,7 +19,7 @@ namespace YAHomeWindows.View.Shared
             {
                 // A hidden control counts as uploaded, so callers don't wait on an upload that
                 // isn't shown.
-                if(this.Visibility == Visibility.Collapsed)
+                if(this.Visibility != Visibility.Visible)
                 {
                     return true;
                 }
