@@ -564,9 +564,12 @@ namespace YAHomeWindows.Accessor
                 // Closing is queued at Background priority rather than run inline, so it can be
                 // requested from any thread. Both the retry path and the update path call this, so
                 // the null check covers a window that is already closed.
+                RemoteConfigAccessWindow window = mRemoteConfigWindow;
                 Application.Current.Dispatcher.BeginInvoke(new Action(() => {
-                        mRemoteConfigWindow?.Close();
-                        mRemoteConfigWindow = null;
+                        window?.Close();
+                        if (mRemoteConfigWindow == window) {
+                            mRemoteConfigWindow = null;
+                        }
                     }), DispatcherPriority.Background);
             }
             catch (Exception ex) {
