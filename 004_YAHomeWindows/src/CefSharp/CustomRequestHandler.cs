@@ -82,17 +82,8 @@ namespace YAHomeWindows.CefSharp
                 {
                     using (callback)
                     {
-                        // 証明書エラーのURLがベースURLのホストの場合は続行する
-                        if (IsBaseUrl(requestUrl))
-                        {
-                            // The load continues despite the error only for the base URL's host;
-                            // all others are refused.
-                            callback.Continue(true);
-                        }
-                        else
-                        {
-                            callback.Continue(false);
-                        }
+                        // 証明書エラーの場合はベースURLのホストでも続行しない
+                        callback.Continue(false);
                     }
                 }
             });
