@@ -4,7 +4,7 @@ using System.Windows;
 namespace YAHomeWindows.Common
 {
   /// <summary>
-  /// Window base class whose constructor runs InitializeWindow.
+  /// Window base class that runs InitializeWindow once the window source is created.
   /// </summary>
   public class WindowBase : Window, IDisposable
   {
@@ -15,9 +15,9 @@ namespace YAHomeWindows.Common
     {
       YALog.AppLog.Instance.Trace("#### WindowBase::WindowBase()");
 
-      // This is a virtual call from the base constructor, so an override runs before the derived
-      // constructor body and its field initializers are not yet set.
-      InitializeWindow();
+      // InitializeWindow runs once the window source is created, after the derived
+      // constructor body (and its XAML loading) has completed.
+      SourceInitialized += (sender, e) => InitializeWindow();
     }
 
     /// <summary>
