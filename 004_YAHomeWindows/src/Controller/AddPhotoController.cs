@@ -215,7 +215,10 @@ namespace YAHomeWindows.Controller
                 // and only AddPhotoMetaDataList is cleared.
                 YALog.AppLog.Instance.Error(ex);
                 // 例外発生時、データがあったらPhotoMetadataList を追加前に戻す
-                mCurrentEditAlbum.AddPhotoMetaDataList = new List<PhotoMetaData>();
+                if (mCurrentEditAlbum != null)
+                {
+                    mCurrentEditAlbum.AddPhotoMetaDataList = new List<PhotoMetaData>();
+                }
                 if(originalMetaData?.Length > 0)
                 {
                     mCurrentEditAlbum.PhotoMetaDataList = originalMetaData?.ToList();
