@@ -263,25 +263,35 @@ namespace YAHomeWindows.Controller
 		{
 			AppLog.Instance.Trace(">>>> 自動レイアウト開始を要求する >>>>");
 			// Runs on a thread-pool thread, so OnError may be raised off the UI thread.
-			await Task.Run(async () =>
+			try
 			{
-				// 要求
-				var loginInfo = UserSettingsAccessor.Instance.Settings.UserInfo.Login;
-				var funcResult = await WebApiController.Instance.AutoLayoutAsync(album, loginInfo);
+				await Task.Run(async () =>
+				{
+					// 要求
+					var loginInfo = UserSettingsAccessor.Instance.Settings.UserInfo.Login;
+					var funcResult = await WebApiController.Instance.AutoLayoutAsync(album, loginInfo);
 					
-				if (funcResult == 0)
-				{
-					AppLog.Instance.Trace("○○○○自動レイアウト開始要求 成功");
-				}
-				else
-				{
-					AppLog.Instance.Trace("●●●●自動レイアウト開始要求 失敗");
-					mAutoLayoutStatusWatcher.StopPolling();
-					// A nonzero result from the layout request is passed to subscribers unchanged.
-					OnError?.Invoke(funcResult);
-				}
+					if (funcResult == 0)
+					{
+						AppLog.Instance.Trace("○○○○自動レイアウト開始要求 成功");
+					}
+					else
+					{
+						AppLog.Instance.Trace("●●●●自動レイアウト開始要求 失敗");
+						mAutoLayoutStatusWatcher.StopPolling();
+						// A nonzero result from the layout request is passed to subscribers unchanged.
+						OnError?.Invoke(funcResult);
+					}
 
-			});
+				});
+			}
+			catch (Exception e)
+			{
+				AppLog.Instance.Error(e);
+				mAutoLayoutStatusWatcher.StopPolling();
+				// 通信でエラーが起きた時のトップ画面に戻すのエラー識別番号
+				OnError?.Invoke(-9999);
+			}
 		}
 
 		/// <summary>
