@@ -359,9 +359,10 @@ namespace YAHomeWindows.Controller
         /// <param name="buttonType"></param>
         public System.Threading.Tasks.Task<bool> ShowInfoDialogAsync(string message, ButtonType buttonType = ButtonType.Close)
         {
-            // The task is created from result before the queued dialog has run, so it always
-            // completes with false. The real answer arrives only through OnDialogResult.
+            // The task completes with the user's answer once the queued dialog closes. The answer
+            // is also raised through OnDialogResult.
             bool result = false;
+            var completion = new System.Threading.Tasks.TaskCompletionSource<bool>();
 
             mParentWindow?.Dispatcher.BeginInvoke(new Action(async () =>
             {
@@ -371,9 +372,10 @@ namespace YAHomeWindows.Controller
                 dialog.SetButtonType(buttonType);
                 result = await dialog.ShowModalDialogAsync();
                 OnDialogResult?.Invoke(result);
+                completion.TrySetResult(result);
             }));
 
-            return System.Threading.Tasks.Task.FromResult(result);
+            return mParentWindow == null ? System.Threading.Tasks.Task.FromResult(result) : completion.Task;
         }
 
         /// <summary>
