@@ -39,6 +39,8 @@ namespace YAHomeWindows.Controller
 
         private readonly WebApiAccessor mAccessor;
 
+        private readonly Dictionary<string, Action> mPendingCoverDesignData = new Dictionary<string, Action>();
+
         #endregion
 
         public SplashController()
@@ -361,6 +363,18 @@ namespace YAHomeWindows.Controller
                         isSuccess = false;
                     }
                 });
+
+                // 取得に成功した画像のみ管理情報を記録
+                for (int i = 0; i < resultList.Length; i++)
+                {
+                    Action pending;
+                    if (resultList[i].Result == 0 && mPendingCoverDesignData.TryGetValue(paramList[i].CoverCategoryId + ":" + paramList[i].DesignId, out pending))
+                    {
+                        pending();
+                    }
+                }
+                mPendingCoverDesignData.Clear();
+                DesignDataAccessor.Instance.Save();
             }
             catch (Exception exception)
             {
@@ -561,7 +575,7 @@ namespace YAHomeWindows.Controller
                                 AppLog.Instance.Trace("checkSum:" + checkSum + " - " + designIdList.CheckSum);
 
                                 // 管理情報記録（取得済みデータファイルの情報も更新）
-                                DesignDataAccessor.Instance.SetCoverDesignData(checkSumKeyValue, designIdList.CheckSum, designData);
+                                mPendingCoverDesignData[checkSumKeyValue] = () => DesignDataAccessor.Instance.SetCoverDesignData(checkSumKeyValue, designIdList.CheckSum, designData);
                             }
 
                             imageData.StoragePath = coverFileFullPath;
