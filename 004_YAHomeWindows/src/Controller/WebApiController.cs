@@ -200,7 +200,12 @@ namespace YAHomeWindows.Controller
                 await System.Threading.Tasks.Task.Run(async () =>
                 {
                     // If print image ids are not ready yet, the call blocks its pool thread until
-                    // ResumeCompositionTask signals that the ids have arrived.
+                    // ResumeCompositionTask signals that the ids have arrived. The event is reset
+                    // before the ids are checked, so a signal that comes in between is kept.
+                    lock (mCompositionTaskEvent)
+                    {
+                        mCompositionTaskEvent.Reset();
+                    }
                     if((album.PrintImageIdList == null)
                         || (album.PrintImageIdList.Count == 0))
                     {
@@ -227,11 +232,15 @@ namespace YAHomeWindows.Controller
         /// </summary>
         public void ResumeCompositionTask()
         {
-            // Signal releases the waiter. The 1 ms sleep gives it a moment to wake up, and Reset
-            // then restores the count to 1 so the next composition waits again.
-            mCompositionTaskEvent.Signal();
-            Thread.Sleep(1);
-            mCompositionTaskEvent.Reset();
+            // Signal releases the waiter, or lets a composition that has not started waiting yet
+            // pass. Each composition resets the count to 1 before it checks the ids.
+            lock (mCompositionTaskEvent)
+            {
+                if (!mCompositionTaskEvent.IsSet)
+                {
+                    mCompositionTaskEvent.Signal();
+                }
+            }
         }
 
         /// <summary>
