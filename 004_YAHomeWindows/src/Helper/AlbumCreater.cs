@@ -13,8 +13,8 @@ namespace YAHomeWindows.Helper
     public static AlbumInfo CreateNewAlbum(string applicationId, string albumId)
     {
       AlbumInfo albumInfo = null;
-      // Any failure is logged and swallowed, so callers get albumInfo as far as it was set, or
-      // null if reading CurrentEditAlbum failed.
+      // Any failure is logged and swallowed, so callers get null whenever the album could not be
+      // created and saved.
       try
       {
         AppLog.Instance.Start();  // ログ出力（メソッドの開始）
@@ -34,6 +34,7 @@ namespace YAHomeWindows.Helper
       catch (Exception ex)
       {
         AppLog.Instance.Error(ex);
+        albumInfo = null;
       }
       finally
       {
