@@ -87,6 +87,7 @@ namespace YAHomeWindows.Helper
                         {
                             //データ取得できず。リトライを継続
                             AppLog.Instance.Trace("●●●● PollingAutoLayout() 通信エラー");
+                            await Task.Delay(this.mRetryWatcher.Interval);
                             continue;
                         }
                         AppLog.Instance.Trace($"○○○○ PollingAutoLayout() Count:{i} Status:{response.Status}");
