@@ -36,11 +36,10 @@ namespace YAHomeWindows.Helper
         {
             this.CurrentPos++;
 
-            // Clamps to MaxPos. If MaxPos is 0 or less, the position ends at MaxPos, which can be
-            // negative until LeftScroll raises it to 0.
+            // Clamps to MaxPos. If MaxPos is 0 or less, the position ends at 0.
             if (this.MaxPos < this.CurrentPos)
             {
-                this.CurrentPos = this.MaxPos;
+                this.CurrentPos = this.MaxPos < 0 ? 0 : this.MaxPos;
             }
         }
 
