@@ -59,9 +59,9 @@ namespace YAHomeWindows.Helper
 		{
 			string[] splitStrings = photoId?.Split('_');
 			String result = "";
-			if (splitStrings != null && splitStrings.Length == 2)
+			if (splitStrings != null && splitStrings.Length >= 2)
 			{
-				result = splitStrings[1];
+				result = splitStrings[splitStrings.Length - 1];
 			}
 			return result;
 		}
