@@ -191,17 +191,19 @@ namespace YAHomeWindows.Helper
         {
             // Runs detached and the returned task is discarded, so exceptions in this loop never
             // reach ThumbnailUploadAsync. The caller observes it only through the result
-            // dictionary and the IsOverRetryCount flag.
+            // dictionary and the IsOverRetryCount and IsCancellationRequested flags.
             _ = Task.Run(async () =>
             {
                 var photoMetaDataListTemp   = photoMetaDataList;
                 var uploadedCount           = 0;
                 photoMetaDataListTemp       = GetUploadTargetList(photoMetaDataList);
                 // A null list means the server check failed or the input was empty, and either
-                // case is treated as an immediate forced stop.
+                // case is treated as an immediate forced stop that keeps the album's photos and
+                // is reported through OnError.
                 if (photoMetaDataListTemp == null)
                 {
                     StopUpload();
+                    OnError?.Invoke(-1);
                     return;
                 }
 
@@ -257,6 +259,7 @@ namespace YAHomeWindows.Helper
                     {
                         RetryJudgment();
                     }
+                    await Task.Delay(1000);
                 }
             });
             return;
@@ -287,7 +290,7 @@ namespace YAHomeWindows.Helper
         /// </summary>
         private void StopUpload()
         {
-            IsOverRetryCount = true;
+            IsCancellationRequested = true;
             mCancellationTokenSource?.Cancel();
             mCancellationTokenSource?.Dispose();
             mCancellationTokenSource = null;
@@ -329,7 +332,7 @@ namespace YAHomeWindows.Helper
 
                         var result = Parallel.ForEach(photoMetaDataList, 
                                                       options, 
-                                                      async (photoMetaData) =>
+                                                      (photoMetaData) =>
                         {
                             // 中断チェック
                             options.CancellationToken.ThrowIfCancellationRequested();
