@@ -187,6 +187,7 @@ namespace YAHomeWindows.Helper
             catch (Exception exception)
             {
                 AppLog.Instance.Error(exception);
+                OnError?.Invoke(10002);
             }
             finally
             {
@@ -271,8 +272,8 @@ namespace YAHomeWindows.Helper
                         }
                         catch (OperationCanceledException)
                         {
-                            // Cancellation ends the round quietly; the server check below still
-                            // runs with the photos that remain.
+                            // Cancellation ends the round quietly; the retry loop then stops
+                            // without a server check.
                             AppLog.Instance.Trace("◆◆◆ Parallel.ForEach処理は取り消されました ◆◆◆");
                         }
                         finally
@@ -288,6 +289,10 @@ namespace YAHomeWindows.Helper
                     });
 
                     AppLog.Instance.Trace($"AllCompleted Count[{mUploadedCount}] ==========>");
+                    if (IsCancellationRequested)
+                    {
+                        break;
+                    }
                     if (check)
                     {
                         AppLog.Instance.Trace($"■GetGetUploadTargetList：チェック");
