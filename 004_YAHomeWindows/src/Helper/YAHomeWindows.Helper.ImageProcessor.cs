@@ -166,6 +166,10 @@ namespace YAHomeWindows.Helper
 
             // アップロード先が一番左
             PhotoMetaData startData = mPhotoMetaDataList.OrderBy(m => m.PhotoId).OrderBy(m => m.ExifDateTime).FirstOrDefault();
+            if (startData == null)
+            {
+                return;
+            }
             //startDataのアップロードキューへの追加
             await CreateThumbnailImageFileAsync(startData, true);
             // アップロード先が一番右
@@ -735,6 +739,7 @@ namespace YAHomeWindows.Helper
             catch (System.Exception e)
             {
                 AppLog.Instance.Error(e, "サムネイル画像作成失敗");
+                AddCheckedCount();
             }
 
 
@@ -799,6 +804,7 @@ namespace YAHomeWindows.Helper
 
                     // The count is added only after the thumbnail file exists, so a priority item
                     // is finished before the queue can be completed.
+                    mUploadQueue.Add(imagePathData);
                     AddCheckedCount();
                 }
                 else
