@@ -123,7 +123,7 @@ namespace YAHomeWindows.Utility
             var extension = System.IO.Path.GetExtension(filePath);
             var jpegExtensions = new List<string>() { ".jpg", ".jpeg", ".jpe" };
 
-            if (jpegExtensions.Contains(extension))
+            if (jpegExtensions.Contains(extension, StringComparer.OrdinalIgnoreCase))
             {
                 return DirectoryUtil.CheckPrintableJpeg(filePath);
             }
