@@ -113,8 +113,9 @@ namespace YAHomeWindows.View.Dialog
 
             // 現在表示可能なデータのみをリストに詰める
             var categoryList = InitialInfoDataAccessor.Instance.InitialInfo.CoverDesignCategoryList;
-            // Items keep their index i in mCoverList as their name "Item_{i}", so GetItem looks
-            // them up by that list index even when some covers are skipped.
+            var shownCovers = new List<BannerIconCoverListData>();
+            // Items are named "Item_{n}" by their index among the displayable covers, and mCoverList
+            // is narrowed to those covers afterwards, so GetItem looks them up by that list index.
             for (var i = 0; i < mCoverList.Count; i++)
             {
                 var item = mCoverList[i];
@@ -127,7 +128,7 @@ namespace YAHomeWindows.View.Dialog
                 if (caverDataItem != null && File.Exists(caverDataItem.FilePath))
                 {
                     var newItem = new NewCoverDesignItemControl();
-                    newItem.Name       = $"Item_{i}";
+                    newItem.Name       = $"Item_{mNewCoverList.Count}";
                     newItem.CoverImage = BitmapImageUtil.Create(caverDataItem.FilePath, COVER_IMAGE_HEIGHT);
                     if (!string.IsNullOrEmpty(item.IconUrl))
                     {
@@ -135,7 +136,16 @@ namespace YAHomeWindows.View.Dialog
                     }
 
                     mNewCoverList.Add(newItem);
+                    shownCovers.Add(item);
                 }
+            }
+
+            mCoverList = shownCovers;
+            if (mCoverList.Count == 0 || mCoverList.Count == 2)
+            {
+                YALog.AppLog.Instance.Error("●●●●表紙デザイン登録エラー");
+                HasCoverData = false;
+                return;
             }
 
             // 枚数が1枚だけであれば表示をそのままにしてボタンを隠す
