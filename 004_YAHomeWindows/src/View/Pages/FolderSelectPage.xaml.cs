@@ -156,14 +156,15 @@ namespace YAHomeWindows.View.Pages
                     catch (Exception ex)
                     {
                         AppLog.Instance.Error(ex);
+                        return false;
                     }
                     finally
                     {
                         // ウェイトの停止
                         WaitWallController.Instance.HideWaitWall();
                     }
-                    // Returns true even when thumbnail creation threw and was only logged, so
-                    // navigation continues with the earlier album data.
+                    // Reached only when thumbnail creation and the save succeeded; a failure
+                    // returns false above and the page stays put.
                     return true;
                 }
                 else
