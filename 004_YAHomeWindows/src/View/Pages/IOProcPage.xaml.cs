@@ -197,6 +197,7 @@ namespace YAHomeWindows.View.Pages
                     {
                         // Retry runs StartAutoLayout on the current thread, which resets the
                         // progress bar and re-registers the listeners.
+                        TempAlbumInfoAccessor.Instance.CurrentEditAlbum.PhotoMetaDataList = mPhotoMetaDataOrg;
                         StartAutoLayout();
                     }
                     else
@@ -219,6 +220,7 @@ namespace YAHomeWindows.View.Pages
                     if (retryByUser)
                     {
                         // UIスレッドで再開する
+                        TempAlbumInfoAccessor.Instance.CurrentEditAlbum.PhotoMetaDataList = mPhotoMetaDataOrg;
                         Dispatcher.Invoke(new Action(() => StartAutoLayout()));
                     }
                     else
