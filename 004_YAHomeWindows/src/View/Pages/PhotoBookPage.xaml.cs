@@ -327,9 +327,8 @@ namespace YAHomeWindows.View.Pages
         /// </summary>
         private void UploadPhotoController_Uploaded(int currentValue, int totalValue)
         {
-            // Completion is signalled only by exactly 1 of 1; for example 3 of 3 keeps the bar
-            // visible, though the progress still updates.
-            bool isUploaded = (currentValue == 1 && totalValue == 1);
+            // Completion is signalled when every photo has been reported, for example 3 of 3.
+            bool isUploaded = (totalValue > 0 && currentValue == totalValue);
             // Invoke blocks the raising thread until the UI has applied the progress, so the
             // updates are applied in order.
             this.Dispatcher.Invoke(() =>
