@@ -69,9 +69,9 @@ namespace YAHomeWindows.View.Pages
             mManualSelectedData = targetList.FindAll(x => x.Absolute.GetValueOrDefault());
 
             // 必要枚数を設定
-            Frame.Content = mManualSelectedData.Count;
+            Frame.Content = TempAlbumInfoAccessor.Instance.GetRequiredFrameNum();
 
-            // Frame shows the number of manually picked photos; the base handler still decides the
+            // Frame shows the required number of photos; the base handler still decides the
             // load result.
             return base.LoadedHandler();
         }
@@ -198,9 +198,8 @@ namespace YAHomeWindows.View.Pages
         {
             // クリックログ
             FirebaseLogAccessor.Instance.SendButtonTapLog(screenId, "⑰", "アルバム作成実行", null);
-            // The auto-selection is cleared before the base handler runs AfterFunction. Confirm
-            // the base handler re-reads TermSelect before changing this order, or the counts may
-            // see an empty list.
+            // Only the saved original of the auto-selection is cleared, so AfterFunction in the
+            // base handler still counts and saves TermSelect's current list.
             TermSelect.ClearPhotoMetaDataList();
             base.BtnNext_Click(sender, e);
         }
