@@ -209,12 +209,19 @@ namespace YAHomeWindows.View.Shared
                 YALog.AppLog.Instance.Trace(string.Format("url:{0} autoLayoutCompleted:{1}", url, autoLayoutCompleted));
 
                 // Wraps an async lambda in an Action, so Invoke returns at the first await. The
-                // load finishes later, and any exception it throws escapes the surrounding catch.
+                // load finishes later, and any exception it throws is logged inside the lambda.
                 this.Dispatcher.Invoke(new Action(async () =>
                 {
-                    //ブラウザに表示可否判定URLのアドレスを読み込ませる
-                    var browser = await CefSharpController.Instance.LoadAsync(url);
-                    this.Content = browser;
+                    try
+                    {
+                        //ブラウザに表示可否判定URLのアドレスを読み込ませる
+                        var browser = await CefSharpController.Instance.LoadAsync(url);
+                        this.Content = browser;
+                    }
+                    catch (Exception loadEx)
+                    {
+                        YALog.AppLog.Instance.Error(loadEx);
+                    }
                 }));
             }
             catch (Exception ex)
