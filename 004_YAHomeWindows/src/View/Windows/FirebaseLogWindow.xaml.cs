@@ -94,8 +94,8 @@ namespace YAHomeWindows.View.Windows
         /// <param name="dataId">データID</param>
         public void SendButtonTapLog(int screenId, string btnNum, string btnName, string dataId)
         {
-            // The readiness wait runs on the UI thread inside Invoke, so the caller blocks for up
-            // to about 0.5 s. The script itself finishes after Invoke returns.
+            // The readiness wait yields the UI thread, so the caller does not block for it.
+            // The script itself finishes after Invoke returns.
             this.Dispatcher.Invoke(async () =>
             {
                 // screenId is an int and goes in unquoted. The strings are escaped so they stay
@@ -156,7 +156,7 @@ namespace YAHomeWindows.View.Windows
             try
             {
                 // 処理実行可能か確認する
-                if (WaitAbleExecuteScript() == true)
+                if (await WaitAbleExecuteScriptAsync() == true)
                 {
                     // Firebaseにタグログを飛ばす
                     await this.mBrowser.EvaluateScriptAsync(script).ConfigureAwait(false);
@@ -179,15 +179,16 @@ namespace YAHomeWindows.View.Windows
         /// 最大0.5秒間チェックする。（ChromeLog用）
         /// </summary>
         /// <returns>処理実行可能フラグ</returns>
-        private bool WaitAbleExecuteScript()
+        private async System.Threading.Tasks.Task<bool> WaitAbleExecuteScriptAsync()
         {
             int waitCt = 0;
 
-            // The loop allows at most two 250 ms sleeps, about 0.5 s in total.
+            // The loop allows at most two 250 ms waits, about 0.5 s in total. Each wait yields
+            // the UI thread, so the browser can finish loading meanwhile.
             while ((this.mBrowser == null || !(this.mBrowser.IsLoaded) || !(this.mBrowser.CanExecuteJavascriptInMainFrame)) && waitCt < 2)
             {
                 waitCt++;
-                System.Threading.Thread.Sleep(250);
+                await System.Threading.Tasks.Task.Delay(250);
             }
 
             if (waitCt >= 2)
