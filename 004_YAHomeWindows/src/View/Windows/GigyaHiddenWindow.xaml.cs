@@ -125,7 +125,9 @@ namespace YAHomeWindows.View.Windows {
                     YALog.AppLog.Instance.End("GetCookiesAsync()");
                     this.Dispatcher.Invoke(() => {
                         YALog.AppLog.Instance.Trace("○○○○隠しWebViewを閉じる");
-                        this.DialogResult = true;
+                        // Retailer 0 signs in without the store session, so only the other
+                        // retailers need the session cookie for a success.
+                        this.DialogResult = mRetailer == 0 || DwSid != null;
                     });
                 });
 
