@@ -116,6 +116,15 @@ namespace YAHomeWindows.Tests
             }
         }
 
+        [Fact]
+        public void PrintableJpeg_CmykRefusedAlsoWithAnUpperCaseExtension()
+        {
+            // SOI と、成分数 4 (CMYK) の SOF0 だけの JPEG（カメラの付ける .JPG）
+            var path = Path.Combine(mFolder, "CMYK.JPG");
+            File.WriteAllBytes(path, new byte[] { 0xFF, 0xD8, 0xFF, 0xC0, 0x00, 0x11, 8, 0, 16, 0, 16, 4 });
+            Assert.False(DirectoryUtil.IsPrintableJpeg(path));
+        }
+
         /// <summary>
         /// 左半分が赤、右半分が青の JPEG。向きを渡すと Exif（向きと撮影日時）を付ける
         /// </summary>

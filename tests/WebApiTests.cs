@@ -91,6 +91,19 @@ namespace YAHomeWindows.Tests
             Assert.True(await Step<Task<bool>>(splash, "GetCoverImagesAsync"));
             Assert.Equal(1, new FileInfo(designs[0].FilePath).Length);
             Assert.NotEqual(1, new FileInfo(designs[1].FilePath).Length);
+            // 取り直しに失敗したものは、チェックサムを記録せず次の起動で取り直す
+            designs[0].CheckSum += "x";
+            try
+            {
+                ApplicationSettingsAccessor.Instance.Settings.SystemInfo.BaseUrl = "http://localhost:1";
+                Assert.False(await Step<Task<bool>>(splash, "GetCoverImagesAsync"));
+            }
+            finally
+            {
+                ApplicationSettingsAccessor.Instance.Load();
+            }
+            Assert.True(await Step<Task<bool>>(splash, "GetCoverImagesAsync"));
+            Assert.NotEqual(1, new FileInfo(designs[0].FilePath).Length);
             // 画像の読み込みはバックグラウンドで進むので、ファイルを書き換え終えてから始める
             Assert.True(Step<bool>(splash, "StartLoadImage"));
 
@@ -174,6 +187,29 @@ namespace YAHomeWindows.Tests
                 analysis.StartPollingAsync(album.AlbumId);
                 await Within(analysed.Task);
             }
+        }
+
+        [Fact]
+        public async Task AutoLayout_NoServiceForTheUploadCheck_KeepsThePhotosAndReportsAnError()
+        {
+            var album = await CreateAlbumAsync();
+            var error = 0;
+            try
+            {
+                ApplicationSettingsAccessor.Instance.Settings.SystemInfo.BaseUrl = "http://localhost:1";
+                using (var uploader = new ThumbnailUploader())
+                {
+                    uploader.OnError += result => error = result;
+                    await uploader.ThumbnailUploadAsync(album.PhotoMetaDataList);
+                }
+            }
+            finally
+            {
+                ApplicationSettingsAccessor.Instance.Load();
+            }
+            Assert.Equal(-1, error);
+            Assert.Equal(3, TempAlbumInfoAccessor.Instance.CurrentEditAlbum.PhotoMetaDataList.Count);
+            Assert.Equal(3, AlbumDataAccessor.Instance.LoadAlbum(album.AlbumId).PhotoMetaDataList.Count);
         }
 
         [Fact]
