@@ -587,9 +587,6 @@ namespace YAHomeWindows.Controller
 
                     }
                 }
-
-                // ストレージに保存
-                DesignDataAccessor.Instance.Save();
             }
             catch (Exception exception)
             {
