@@ -5,10 +5,12 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using YAHomeWindows.Accessor;
 using YAHomeWindows.CefSharp;
+using YAHomeWindows.CefSharp.Helper;
 using YAHomeWindows.Helper;
 using YAHomeWindows.Model;
 using YAHomeWindows.Utility;
@@ -184,9 +186,10 @@ namespace YAHomeWindows.Tests
         }
 
         [Fact]
-        public void LoginCheck_AnswersLoginAndCookieValues_UnauthorizedWithoutDwSid()
+        public async Task LoginCheck_AnswersLoginAndCookieValues_UnauthorizedWithoutDwSid()
         {
             var settings = UserSettingsAccessor.Instance.Settings;
+            var cookieManager = global::CefSharp.Cef.GetGlobalCookieManager();
             try
             {
                 // LoginHelper.DoLoginAsync が保存するログイン情報（Cookie は 名前:値）
@@ -195,12 +198,18 @@ namespace YAHomeWindows.Tests
                 Assert.Equal(new[] { "user@example.com", "pw", "t1", "dwsecuretoken_1", "tok1", "sid1" },
                     new[] { "email", "password", "token", "tokenName", "tokenVal", "dwsid" }.Select(k => (string)json[k]));
 
+                // 同じ値を Cookie にすると、販売店情報のカートのホストで送られる
+                await new CookieHelper().SetCookiesAsync(settings.UserInfo.Login.DwSid, settings.UserInfo.Login.DwSecureToken);
+                var cookies = await cookieManager.VisitUrlCookiesAsync(ConnectionUrlBuilder.GetCartUrl(), true);
+                Assert.Equal(new[] { "dwsid=sid1", "dwsecuretoken_1=tok1" }, cookies.Select(c => c.ToString()));
+
                 settings.UserInfo.Login.DwSid = null;
                 Assert.Equal(401, Request(Api + "logincheck").StatusCode);
             }
             finally
             {
                 settings.UserInfo.Login = null;
+                await cookieManager.DeleteCookiesAsync();
             }
         }
 

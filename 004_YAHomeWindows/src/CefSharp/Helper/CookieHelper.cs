@@ -12,9 +12,6 @@ namespace YAHomeWindows.CefSharp.Helper
     /// </summary>
     public class CookieHelper
     {
-        /// <summary> ハードコードされたベースURL </summary>
-        private const string BASE_URL = "https://dev01-ap01-ya-ja.shop.example/";
-
         #region メソッド
 
         /// <summary>
@@ -33,9 +30,9 @@ namespace YAHomeWindows.CefSharp.Helper
                 var manager = Cef.GetGlobalCookieManager();
                 if (manager != null)
                 {
-                    // Cookies are scoped to the fixed BASE_URL rather than the configured cart
-                    // base URL, so they apply only when the browser is on that host.
-                    string cartUrl = BASE_URL;
+                    // Cookies are scoped to the configured cart base URL, the host the cart pages
+                    // are loaded from.
+                    string cartUrl = ConnectionUrlBuilder.GetCartBaseUrl();
                     // Each cookie is set only if its value can be parsed; one failing does not
                     // stop the other.
                     if (CookieUtil.TryCreateCookie(dwSid, out Cookie dwSidCookie))
@@ -80,7 +77,7 @@ namespace YAHomeWindows.CefSharp.Helper
                 {
                     // HttpOnly cookies are included because the session cookies are read here as
                     // well as written.
-                    var cookies = await manager.VisitUrlCookiesAsync(BASE_URL, includeHttpOnly: true);
+                    var cookies = await manager.VisitUrlCookiesAsync(ConnectionUrlBuilder.GetCartBaseUrl(), includeHttpOnly: true);
                     // SingleOrDefault throws if the host returns more than one matching cookie;
                     // the catch below then logs it and nothing is saved.
                     Cookie dwsidCookie = cookies.SingleOrDefault(m => m.Name.Equals("dwsid"));
