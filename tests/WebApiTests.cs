@@ -466,6 +466,8 @@ namespace YAHomeWindows.Tests
             Assert.False(await WebApiController.Instance.PostAddPhotoMetaAsync(unknown));
             Assert.NotEqual(0, await WebApiController.Instance.AutoLayoutAsync(unknown, null));
 
+            var asked = 0;
+            TempSaveDataHelper.RetryDialogEventHandler dialog = () => asked++ == 0 ? false : throw new InvalidOperationException("キャンセル後も再試行した");
             try
             {
                 ApplicationSettingsAccessor.Instance.Settings.SystemInfo.BaseUrl = "http://localhost:1";
@@ -475,9 +477,16 @@ namespace YAHomeWindows.Tests
                     Assert.False(accessor.GetVersionInfo().CheckResponse());
                     Assert.Equal(WebApiAccessor.RESULT_NOT_CONNECTED, (await accessor.GetSaveDataCheckAsync(new BookDataBase())).FuncResult);
                 }
+
+                // 一時保存の再試行ダイアログで「キャンセル」すると、もう一度は試さず Fail で終わる
+                TempSaveDataHelper.OnRetryDialog += dialog;
+                SetLocalSaveData("album");
+                Assert.Equal(SaveResponseStatus.Fail, await TempSaveDataHelper.SaveTempDataAsync());
+                Assert.Equal(1, asked);
             }
             finally
             {
+                TempSaveDataHelper.OnRetryDialog -= dialog;
                 ApplicationSettingsAccessor.Instance.Load();
             }
         }

@@ -16,7 +16,7 @@ namespace YAHomeWindows.Helper
     public class TempSaveDataHelper
     {
         /// <summary>
-        /// Handlers return true to retry; with no subscriber the get path treats it as cancel.
+        /// Handlers return true to retry; with no subscriber both paths treat it as cancel.
         /// </summary>
         public delegate bool RetryDialogEventHandler();
         public static event RetryDialogEventHandler OnRetryDialog;
@@ -24,7 +24,7 @@ namespace YAHomeWindows.Helper
         private static readonly int _AutoRetryCount = 3;
         /// <summary>
         /// Tries the save up to _AutoRetryCount times; a Deleted status returns at once, and after
-        /// that the error dialog runs and the whole cycle starts again.
+        /// that the error dialog runs and, if the user retries, the whole cycle starts again.
         /// </summary>
         public static async Task<SaveResponseStatus> SaveTempDataAsync()
         {
@@ -82,8 +82,7 @@ namespace YAHomeWindows.Helper
 
             AppLog.Instance.Error($"●●●●一時保存化に失敗しました: リトライ回数 {tryCount}");
 
-            // The dialog's answer is not used here, so this recursion repeats until a save
-            // succeeds or Deleted comes back.
+            // Repeats while the user answers retry; a cancel gives Fail.
             return await TempSaveDataHelper.ShowSaveTempDataErrorAndRetryDialog();
         }
 
@@ -99,9 +98,16 @@ namespace YAHomeWindows.Helper
 
         public static async Task<SaveResponseStatus> ShowSaveTempDataErrorAndRetryDialog()
         {
-            TempSaveDataHelper.OnRetryDialog?.Invoke();
-
-            return await TempSaveDataHelper.SaveTempDataAsync();
+            bool? result = TempSaveDataHelper.OnRetryDialog?.Invoke();
+            if (result.GetValueOrDefault())
+            {
+                return await TempSaveDataHelper.SaveTempDataAsync();
+            }
+            else
+            {
+                AppLog.Instance.Error("●●●●一時保存化リトライ: キャンセル");
+                return SaveResponseStatus.Fail;
+            }
         }
 
         public static async Task<SaveData> GetTempSaveDataAsync()
