@@ -211,12 +211,9 @@ namespace YAHomeWindows.Helper
             {
                 if (File.Exists(imagePath))
                 {
-                    // ストリームからイメージを作成
-                    using (var fs = File.OpenRead(imagePath))
-                    {
-                        image = Image.FromStream(fs, false, false);
-                        result = true;
-                    }
+                    // ストリームからイメージを作成(イメージが使う間ストリームは開いたままにする)
+                    image = Image.FromStream(new MemoryStream(File.ReadAllBytes(imagePath)), false, false);
+                    result = true;
                 }
             }
             catch (Exception e)
